@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The host's options: --platform NAME, --prefs FILE, --screen WIDTHxHEIGHT, --last-version VERSION
+/// (the account server's newest version).
+/// </summary>
+public class Options
+{
+	public RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
+	public string Prefs = Path.Combine(AppContext.BaseDirectory, "playerprefs.json");
+	public string LastVersion = "0.9.19";
+	public int ScreenWidth = 1280, ScreenHeight = 720;
+
+	public static Options Parse(string[] args)
+	{
+		Options options = new Options();
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			if (args[i] == "--platform")
+				options.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1]);
+			else if (args[i] == "--prefs")
+				options.Prefs = args[i + 1];
+			else if (args[i] == "--screen")
+			{
+				string[] size = args[i + 1].Split('x');
+				options.ScreenWidth = int.Parse(size[0]);
+				options.ScreenHeight = int.Parse(size[1]);
+			}
+			else if (args[i] == "--last-version")
+				options.LastVersion = args[i + 1];
+			else
+				throw new ArgumentException("unknown option " + args[i]);
+		}
+		return options;
+	}
+}
+
+/// <summary>
+/// One run of the game: it does the engine's part, building the scenes' objects, running the frames,
+/// turning commands into the player's input and printing what the player would see and hear.
+/// </summary>
+public class Session : IDisposable
+{
+	readonly Action<string> write;
+	readonly Dictionary<tk2dTextMesh, string> shownTexts = new Dictionary<tk2dTextMesh, string>();
+	AccountServer server;
+
+	public List<string> Lines = new List<string>();
+	public AccountServer Server { get { return server; } }
+	public bool Quit { get { return Engine.quitRequested; } }
+
+	public Session(Action<string> write)
+	{
+		this.write = write;
+	}
+
+	public void Start(Options options)
+	{
+		Engine.Output = Print;
+		Engine.OnActiveChanged = (go, active) => Print((active ? "show " : "hide ") + go.name);
+		Engine.EndOfFrame += ShowTexts;
+		PlayerPrefs.FilePath = options.Prefs;
+		Application.platform = options.Platform;
+		Screen.width = options.ScreenWidth;
+		Screen.height = options.ScreenHeight;
+		server = new AccountServer(options.LastVersion);
+		StaticData.url = server.Url;
+		Scenes.Register();
+		Engine.LoadScene("init");
+		for (int i = 0; i < 900 && (Application.loadedLevelName != "mainmenu" || StaticData.loadingManager.IsLoading()); i++)
+			Engine.Frame();
+		Wait(2f);
+	}
+
+	void Print(string line)
+	{
+		Lines.Add(line);
+		write(line);
+	}
+
+	void ShowTexts()
+	{
+		foreach (GameObject g in Engine.Live())
+		{
+			if (!g.activeInHierarchy)
+				continue;
+			tk2dTextMesh mesh = g.GetComponent<tk2dTextMesh>();
+			string shown;
+			if (mesh == null || shownTexts.TryGetValue(mesh, out shown) && shown == mesh.text || !shownTexts.ContainsKey(mesh) && mesh.text == string.Empty)
+				continue;
+			shownTexts[mesh] = mesh.text;
+			Print("text " + g.name + ": " + mesh.text);
+		}
+	}
+
+	public void Wait(float seconds)
+	{
+		int frames = (int)Math.Round(seconds / Engine.FrameStep);
+		for (int i = 0; i < frames && !Quit; i++)
+			Engine.Frame();
+	}
+
+	/// <summary>Runs one command, then one frame (wait runs that much game time instead).</summary>
+	public void Run(string line)
+	{
+		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#"))
+			return;
+		string rest = line.Trim().Substring(words[0].Length).Trim();
+		switch (words[0])
+		{
+			case "wait":
+				Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
+				return;
+			case "press":
+				Target(words[1])?.SendMessage(words[2]);
+				break;
+			case "click":
+				Target(words[1])?.SendMessage("OnMouseDown");
+				break;
+			case "type":
+				GameObject input = Target(words[1]);
+				if (input != null)
+					input.GetComponent<tk2dUITextInput>().Text = rest.Substring(words[1].Length).Trim();
+				break;
+			case "key":
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+				break;
+			case "touch":
+				Input.touchCount = 1;
+				Input.PressMouse(Point(words, 1));
+				break;
+			case "move":
+				Input.mousePosition = Point(words, 1);
+				break;
+			case "release":
+				Input.ReleaseMouse(Point(words, 1));
+				Input.touchCount = 0;
+				break;
+			case "fingers":
+				EasyTouch.Fingers = words.Length < 5 ? null : new Vector2[] { Point(words, 1), Point(words, 3) };
+				Input.touchCount = words.Length < 5 ? 0 : 2;
+				break;
+			case "peer":
+				Peers.Run(words);
+				break;
+			default:
+				Print("unknown command " + words[0]);
+				return;
+		}
+		Engine.Frame();
+	}
+
+	GameObject Target(string name)
+	{
+		GameObject target = Engine.Find(name);
+		if (target == null)
+			Print("no object " + name);
+		return target;
+	}
+
+	/// <summary>A screen point: two numbers, or an object's name for where it shows on screen.</summary>
+	static Vector3 Point(string[] words, int at)
+	{
+		float x;
+		if (float.TryParse(words[at], NumberStyles.Float, CultureInfo.InvariantCulture, out x))
+			return new Vector3(x, float.Parse(words[at + 1], CultureInfo.InvariantCulture), 0);
+		GameObject target = Engine.Find(words[at]);
+		foreach (Camera camera in Camera.allCameras)
+			if (camera.name != "tk2dCamera" && target != null)
+				return camera.WorldToScreenPoint(target.transform.position);
+		return Input.mousePosition;
+	}
+
+	public void Dispose()
+	{
+		server?.Dispose();
+	}
+}

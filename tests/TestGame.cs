@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Xunit;
+
+/// <summary>
+/// Starts the game from the host's start, as a new player would, in an assembly load context of its
+/// own, so that every test begins with the scripts' statics fresh (one game per start).
+/// </summary>
+public sealed class TestGame : IDisposable
+{
+	class Context : AssemblyLoadContext
+	{
+		public Context() : base(true) { }
+
+		protected override Assembly Load(AssemblyName name)
+		{
+			if (name.Name == "Host" || name.Name == "Game" || name.Name == "Stubs")
+				return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
+			return null;
+		}
+	}
+
+	readonly Context context = new Context();
+	readonly dynamic session;
+	public readonly string Prefs;
+
+	public TestGame(string prefs = null, params string[] options)
+	{
+		Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+		Assembly host = context.LoadFromAssemblyName(new AssemblyName("Host"));
+		session = Activator.CreateInstance(host.GetType("Session"), new object[] { (Action<string>)(line => { }) });
+		object parsed = host.GetType("Options").GetMethod("Parse").Invoke(null, new object[] { options.Concat(new[] { "--prefs", Prefs }).ToArray() });
+		session.Start((dynamic)parsed);
+	}
+
+	public List<string> Lines { get { return session.Lines; } }
+
+	public dynamic Server { get { return session.Server; } }
+
+	/// <summary>Runs the commands and returns the lines they printed.</summary>
+	public List<string> Run(params string[] commands)
+	{
+		int from = Lines.Count;
+		foreach (string command in commands)
+			session.Run(command);
+		return Lines.Skip(from).ToList();
+	}
+
+	public bool Quit { get { return session.Quit; } }
+
+	Type Type(string name)
+	{
+		foreach (Assembly a in context.Assemblies)
+		{
+			Type t = a.GetType(name);
+			if (t != null)
+				return t;
+		}
+		throw new ArgumentException(name);
+	}
+
+	/// <summary>A static field or property of a script or stand-in, e.g. ("StaticData", "aiLevel").</summary>
+	public dynamic Static(string type, string member)
+	{
+		Type t = Type(type);
+		PropertyInfo p = t.GetProperty(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+		return p != null ? p.GetValue(null) : t.GetField(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+	}
+
+	public dynamic Call(string type, string method, params object[] args)
+	{
+		return Type(type).GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, args);
+	}
+
+	/// <summary>The active object of that name in the running scene.</summary>
+	public dynamic Find(string name) { return Call("UnityEngine.Engine", "Find", name); }
+
+	public void Saw(string line, List<string> lines = null)
+	{
+		Assert.Contains(line, lines ?? Lines);
+	}
+
+	public void Dispose()
+	{
+		session.Dispose();
+		context.Unload();
+	}
+}
