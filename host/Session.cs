@@ -46,7 +46,7 @@ public class Options
 public class Session : IDisposable
 {
 	readonly Action<string> write;
-	readonly Dictionary<tk2dTextMesh, string> shownTexts = new Dictionary<tk2dTextMesh, string>();
+	readonly Dictionary<Component, string> shownTexts = new Dictionary<Component, string>();
 	AccountServer server;
 
 	public List<string> Lines = new List<string>();
@@ -82,6 +82,7 @@ public class Session : IDisposable
 		write(line);
 	}
 
+	/// <summary>Shows each text mesh's and text input's text when it changed.</summary>
 	void ShowTexts()
 	{
 		foreach (GameObject g in Engine.Live())
@@ -89,11 +90,15 @@ public class Session : IDisposable
 			if (!g.activeInHierarchy)
 				continue;
 			tk2dTextMesh mesh = g.GetComponent<tk2dTextMesh>();
-			string shown;
-			if (mesh == null || shownTexts.TryGetValue(mesh, out shown) && shown == mesh.text || !shownTexts.ContainsKey(mesh) && mesh.text == string.Empty)
+			tk2dUITextInput input = g.GetComponent<tk2dUITextInput>();
+			Component shownBy = (Component)mesh ?? input;
+			if (shownBy == null)
 				continue;
-			shownTexts[mesh] = mesh.text;
-			Print("text " + g.name + ": " + mesh.text);
+			string text = mesh != null ? mesh.text : input.Text, shown;
+			if (shownTexts.TryGetValue(shownBy, out shown) ? shown == text : text == string.Empty)
+				continue;
+			shownTexts[shownBy] = text;
+			Print((mesh != null ? "text " : "input ") + g.name + ": " + text);
 		}
 	}
 
@@ -155,9 +160,21 @@ public class Session : IDisposable
 		Engine.Frame();
 	}
 
+	/// <summary>The active object of that name; "NAME#2" is the second of several.</summary>
+	static GameObject Find(string name)
+	{
+		int hash = name.LastIndexOf('#'), nth = 1;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+			name = name.Substring(0, hash);
+		foreach (GameObject g in Engine.Live())
+			if (g.name == name && g.activeInHierarchy && --nth == 0)
+				return g;
+		return null;
+	}
+
 	GameObject Target(string name)
 	{
-		GameObject target = Engine.Find(name);
+		GameObject target = Find(name);
 		if (target == null)
 			Print("no object " + name);
 		return target;
@@ -169,7 +186,7 @@ public class Session : IDisposable
 		float x;
 		if (float.TryParse(words[at], NumberStyles.Float, CultureInfo.InvariantCulture, out x))
 			return new Vector3(x, float.Parse(words[at + 1], CultureInfo.InvariantCulture), 0);
-		GameObject target = Engine.Find(words[at]);
+		GameObject target = Find(words[at]);
 		foreach (Camera camera in Camera.allCameras)
 			if (camera.name != "tk2dCamera" && target != null)
 				return camera.WorldToScreenPoint(target.transform.position);

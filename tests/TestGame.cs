@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Reflection;
 using System.Runtime.Loader;
 using Xunit;
@@ -78,6 +79,27 @@ public sealed class TestGame : IDisposable
 
 	/// <summary>The active object of that name in the running scene.</summary>
 	public dynamic Find(string name) { return Call("UnityEngine.Engine", "Find", name); }
+
+	/// <summary>The test's own call to the account server.</summary>
+	public string Post(string endpoint, params string[] fields)
+	{
+		List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
+		for (int i = 0; i + 1 < fields.Length; i += 2)
+			form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+		using (HttpClient client = new HttpClient())
+			return client.PostAsync((string)Server.Url + endpoint, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+	}
+
+	/// <summary>An account made on the server, as the sign-up form would send it.</summary>
+	public void Account(string user, string pass)
+	{
+		Post("signup.php", "user", user, "pass", (string)Call("StaticData", "md5", pass + user.ToLower()), "email", user + "@mail.test");
+	}
+
+	public List<string> LogIn(string user, string pass)
+	{
+		return Run("press StartManager PlayOnline", "wait 1", "type usernameInput " + user, "type passwordInput " + pass, "press LoginManager Login", "wait 2");
+	}
 
 	public void Saw(string line, List<string> lines = null)
 	{

@@ -35,6 +35,8 @@ public class AccountServer : IDisposable
 	readonly List<(int id, int points, DateTime when)> scoreLog = new List<(int, int, DateTime)>();
 
 	public string LastVersion;
+	/// <summary>The server's clock, which dates the points that score.php adds.</summary>
+	public Func<DateTime> Clock = () => DateTime.UtcNow;
 	public string Url { get; private set; }
 
 	public AccountServer(string lastVersion)
@@ -128,7 +130,7 @@ public class AccountServer : IDisposable
 					return "0";
 				int points = Math.Max(Number(form, "score"), -scorer.score);
 				scorer.score += points;
-				scoreLog.Add((scorer.id, points, DateTime.UtcNow));
+				scoreLog.Add((scorer.id, points, Clock()));
 				return "1";
 			case "useitem.php":
 				Account owner = ById(form);
@@ -164,7 +166,7 @@ public class AccountServer : IDisposable
 
 	string Scores()
 	{
-		DateTime now = DateTime.UtcNow;
+		DateTime now = Clock();
 		Func<int, object[]> period = days => accounts
 			.Select(a => new { a, points = scoreLog.Where(s => s.id == a.id && s.when > now.AddDays(-days)).ToList() })
 			.Where(x => x.points.Count > 0)
