@@ -53,7 +53,14 @@ public sealed class TestGame : IDisposable
 
 	public bool Quit { get { return session.Quit; } }
 
-	Type Type(string name)
+	/// <summary>A script or stand-in component on the named object, e.g. ("lock7", "StoreLock").</summary>
+	public dynamic Component(string objectName, string typeName)
+	{
+		object go = Find(objectName);
+		return go.GetType().GetMethod("GetComponent", System.Type.EmptyTypes).MakeGenericMethod(Type(typeName)).Invoke(go, null);
+	}
+
+	public Type Type(string name)
 	{
 		foreach (Assembly a in context.Assemblies)
 		{
