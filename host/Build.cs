@@ -55,7 +55,6 @@ public static class Build
 		tk2dButton button = Add<tk2dButton>(Obj(name, parent, active));
 		button.targetObject = target;
 		button.messageName = message;
-		Add<BoxCollider>(button.gameObject);
 		return button;
 	}
 

@@ -111,7 +111,7 @@ public static partial class Scenes
 		tk2dButton button = Add<tk2dButton>(go);
 		button.targetObject = go;
 		button.messageName = "Click";
-		Add<BoxCollider>(go);
+		Add<BoxCollider>(go).size = new Vector3(0.1f, 0.1f, 0.1f);
 		return go;
 	}
 
@@ -122,7 +122,7 @@ public static partial class Scenes
 		StoreLock storeLock = Add<StoreLock>(go);
 		storeLock.type = type;
 		Add<tk2dSprite>(go);
-		Add<BoxCollider>(go);
+		Add<BoxCollider>(go).size = new Vector3(0.1f, 0.1f, 0.1f);
 		tk2dButton button = Add<tk2dButton>(go);
 		button.targetObject = go;
 		button.messageName = "Click";

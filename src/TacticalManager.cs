@@ -121,10 +121,10 @@ public class TacticalManager : Photon.MonoBehaviour
 		currentFormation = formationNumber;
 		PlayerPrefs.SetInt("Formation", currentFormation);
 		StaticData.hudManager.ChangeFormation(formations[currentFormation].formationName);
+		StaticData.user.formation = currentFormation;
 
 		if(Application.loadedLevelName == "multiplayer")
 		{
-			StaticData.user.formation = currentFormation;
 			photonView.RPC("ReceiveFormationEnemy", PhotonTargets.Others, formationNumber);
 		}
 	}

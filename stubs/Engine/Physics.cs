@@ -16,8 +16,8 @@ namespace UnityEngine
 
 		internal bool Usable { get { return enabled && !isDestroyed && gameObject.activeInHierarchy; } }
 		internal abstract bool Raycast(Ray ray, out float distance);
-		/// <summary>The point of this collider nearest to p.</summary>
-		internal abstract Vector3 Closest(Vector3 p);
+		/// <summary>Whether a sphere touches this collider on the table's plane: the way out for it, and how deep.</summary>
+		internal abstract bool Contact(SphereCollider other, out Vector3 normal, out float depth);
 	}
 
 	public class SphereCollider : Collider
@@ -52,10 +52,15 @@ namespace UnityEngine
 			return t >= 0;
 		}
 
-		internal override Vector3 Closest(Vector3 p)
+		internal override bool Contact(SphereCollider other, out Vector3 normal, out float depth)
 		{
-			Vector3 d = p - WorldCenter;
-			return d.magnitude <= WorldRadius ? p : WorldCenter + d.normalized * WorldRadius;
+			normal = other.WorldCenter - WorldCenter;
+			normal.y = 0;
+			depth = other.WorldRadius + WorldRadius - normal.magnitude;
+			if (normal.sqrMagnitude < 1e-12f)
+				normal = Vector3.right;
+			normal = normal.normalized;
+			return depth > 0;
 		}
 	}
 
@@ -101,11 +106,32 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal override Vector3 Closest(Vector3 p)
+		internal override bool Contact(SphereCollider other, out Vector3 normal, out float depth)
 		{
-			Vector3 min, max;
+			Vector3 min, max, c = other.WorldCenter;
+			float r = other.WorldRadius;
 			Bounds(out min, out max);
-			return new Vector3(Mathf.Clamp(p.x, min.x, max.x), Mathf.Clamp(p.y, min.y, max.y), Mathf.Clamp(p.z, min.z, max.z));
+			normal = Vector3.zero;
+			depth = 0;
+			if (c.y + r <= min.y || c.y - r >= max.y)
+				return false;
+			Vector3 closest = new Vector3(Mathf.Clamp(c.x, min.x, max.x), c.y, Mathf.Clamp(c.z, min.z, max.z));
+			normal = c - closest;
+			if (normal.sqrMagnitude > 1e-12f)
+			{
+				depth = r - normal.magnitude;
+				normal = normal.normalized;
+				return depth > 0;
+			}
+			float[] gaps = { c.x - min.x, max.x - c.x, c.z - min.z, max.z - c.z };
+			Vector3[] ways = { -Vector3.right, Vector3.right, -Vector3.forward, Vector3.forward };
+			int best = 0;
+			for (int i = 1; i < 4; i++)
+				if (gaps[i] < gaps[best])
+					best = i;
+			normal = ways[best];
+			depth = gaps[best] + r;
+			return true;
 		}
 	}
 
@@ -195,18 +221,18 @@ namespace UnityEngine
 				SphereCollider sphere = a as SphereCollider;
 				if (body == null || body.isKinematic || sphere == null)
 					continue;
-				a.transform.position += body.velocity * dt;
+				Vector3 step = body.velocity * dt;
+				step.y = 0;
+				a.transform.position += step;
 				body.velocity *= Mathf.Clamp01(1f - body.drag * dt);
 				body.angularVelocity *= Mathf.Clamp01(1f - body.angularDrag * dt);
 				foreach (Collider b in colliders)
 				{
 					if (b == a || b.gameObject == a.gameObject || ignored.Contains((a, b)) || !b.Usable)
 						continue;
-					Vector3 center = sphere.WorldCenter;
-					Vector3 closest = b.Closest(center);
-					Vector3 normal = center - closest;
-					float depth = sphere.WorldRadius - normal.magnitude;
-					if (depth <= 0)
+					Vector3 normal;
+					float depth;
+					if (!b.Contact(sphere, out normal, out depth))
 						continue;
 					var pair = a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
 					bool entered = !touching.Contains(pair) && now.Add(pair);
@@ -220,9 +246,6 @@ namespace UnityEngine
 						}
 						continue;
 					}
-					if (normal.sqrMagnitude < 1e-12f)
-						normal = (center - (b as SphereCollider ?? (Collider)b).transform.position);
-					normal = normal.normalized;
 					Rigidbody other = b.rigidbody;
 					bool moving = other != null && !other.isKinematic && b is SphereCollider;
 					Vector3 otherVelocity = moving ? other.velocity : Vector3.zero;
