@@ -120,7 +120,7 @@ public static partial class Scenes
 		HudManager hud = HudObject();
 
 		GameObject field = Shown("campoModel", null).At(0, -0.05f, 0);
-		Add<BoxCollider>(field).size = new Vector3(1.2f, 0.1f, 2f);
+		Add<BoxCollider>(field).size = new Vector3(3f, 0.1f, 4f);
 		foreach (float side in new[] { -1f, 1f })
 		{
 			Box("sideWall", "Out", new Vector3(side * (Width + 0.02f), 0.03f, 0), new Vector3(0.04f, 0.06f, 1.7f), false);

@@ -108,6 +108,30 @@ public sealed class TestGame : IDisposable
 		return Run("press StartManager PlayOnline", "wait 1", "type usernameInput " + user, "type passwordInput " + pass, "press LoginManager Login", "wait 2");
 	}
 
+	/// <summary>Single player: Easy, Brazil against Japan on the first stadium, then the whistle.</summary>
+	public List<string> StartMatch()
+	{
+		return Run("press StartManager QuickMatch", "press StartManager Easy", "press RoomManager Brazil", "press RoomManager Japan",
+			"press RoomManager UpdateMiniField", "press RoomManager Ready", "wait 8");
+	}
+
+	/// <summary>Where the named object shows on screen, in pixels.</summary>
+	public float[] ScreenOf(string name)
+	{
+		dynamic point = Find("Main Camera").camera.WorldToScreenPoint(Find(name).transform.position);
+		return new float[] { point.x, point.y };
+	}
+
+	/// <summary>Drags the named button away from the target by that many pixels and lets go.</summary>
+	public List<string> Kick(string button, string toward, float pixels)
+	{
+		float[] from = ScreenOf(button), to = ScreenOf(toward);
+		float dx = from[0] - to[0], dy = from[1] - to[1], length = (float)Math.Sqrt(dx * dx + dy * dy);
+		string at = (from[0] + dx / length * pixels).ToString(System.Globalization.CultureInfo.InvariantCulture) + " "
+			+ (from[1] + dy / length * pixels).ToString(System.Globalization.CultureInfo.InvariantCulture);
+		return Run("touch " + button, "move " + at, "release " + at);
+	}
+
 	public void Saw(string line, List<string> lines = null)
 	{
 		Assert.Contains(line, lines ?? Lines);
