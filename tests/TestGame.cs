@@ -108,11 +108,14 @@ public sealed class TestGame : IDisposable
 		return Run("press StartManager PlayOnline", "wait 1", "type usernameInput " + user, "type passwordInput " + pass, "press LoginManager Login", "wait 2");
 	}
 
-	/// <summary>Single player: Easy, Brazil against Japan on the first stadium, then the whistle.</summary>
-	public List<string> StartMatch()
+	/// <summary>Single player: Easy, Brazil against Japan on the first stadium with these specials, then the whistle.</summary>
+	public List<string> StartMatch(params int[] specials)
 	{
-		return Run("press StartManager QuickMatch", "press StartManager Easy", "press RoomManager Brazil", "press RoomManager Japan",
-			"press RoomManager UpdateMiniField", "press RoomManager Ready", "wait 8");
+		Run("press StartManager QuickMatch", "press StartManager Easy", "press RoomManager Brazil", "press RoomManager Japan",
+			"press RoomManager UpdateMiniField", "press RoomManager Specials");
+		foreach (int special in specials)
+			Run("press " + special + " Click");
+		return Run("press RoomManager Ready", "wait 10");
 	}
 
 	/// <summary>Where the named object shows on screen, in pixels.</summary>
