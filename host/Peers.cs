@@ -4,8 +4,8 @@ using System.Globalization;
 /// <summary>
 /// The other side of the network: "peer NAME open [INVITE]", "peer NAME join", "peer NAME set KEY
 /// VALUE", "peer NAME rpc OBJECT METHOD [ARGS]", "peer NAME make PREFAB", "peer NAME online",
-/// "peer NAME offline", "peer NAME leave". Arguments are ints, floats (with a point), true/false,
-/// or strings.
+/// "peer NAME offline", "peer NAME leave". Properties are strings, as the game reads them; RPC
+/// arguments are ints, floats (with a point), true/false, or strings.
 /// </summary>
 public static class Peers
 {
@@ -21,7 +21,7 @@ public static class Peers
 				PhotonNetwork.PeerJoin(name);
 				break;
 			case "set":
-				PhotonNetwork.PeerSetProperty(name, words[3], Value(words[4]));
+				PhotonNetwork.PeerSetProperty(name, words[3], words[4]);
 				break;
 			case "rpc":
 				List<object> args = new List<object>();

@@ -931,7 +931,7 @@ public class ControlManager : Photon.MonoBehaviour {
 		}
 	}
 
-	void OnDisconnectFromPhoton(){
+	void OnDisconnectedFromPhoton(){
 		StaticData.loadingManager.LoadLevel("mainmenu");
 	}
 

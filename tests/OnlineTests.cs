@@ -1,0 +1,175 @@
+using System.Collections.Generic;
+using Xunit;
+
+public class OnlineTests
+{
+	static TestGame LoggedIn()
+	{
+		TestGame game = new TestGame();
+		game.Account("ana", "secret");
+		game.Account("bob", "pw1");
+		game.Account("carl", "pw2");
+		game.LogIn("ana", "secret");
+		return game;
+	}
+
+	/// <summary>Ana opens a ranked room, bob joins it, both pick and get ready: the match starts.</summary>
+	static List<string> OnlineMatch(TestGame game)
+	{
+		game.Run("press LobbyManager RankedMatch", "wait 1", "peer bob join", "peer bob rpc LobbyManager ServerAccepted true", "wait 1",
+			"press RoomManager Brazil", "press RoomManager UpdateMiniField", "press RoomManager Ready");
+		foreach (string property in new[] { "team japan", "field campo-japan-himawari", "id 2", "user bob", "score 0", "coins 0", "formation 0", "onfield false" })
+			game.Run("peer bob set " + property);
+		return game.Run("peer bob rpc RoomManager SetTeam japan", "peer bob rpc RoomManager SetField campo-japan-himawari",
+			"peer bob rpc RoomManager Player2Ready true", "wait 6");
+	}
+
+	static void BobOnTheField(TestGame game)
+	{
+		game.Run("peer bob set onfield true", "wait 1", "peer bob make bola", "peer bob make goleiro2");
+		for (int i = 0; i < 10; i++)
+			game.Run("peer bob make botao2");
+		for (int i = 0; i < 10; i++)
+			game.Run("peer bob make botao1");
+		game.Run("wait 3");
+	}
+
+	[Fact]
+	public void RankedMatchOpensARoomAndFindsAPlayer()
+	{
+		using (TestGame game = LoggedIn())
+		{
+			List<string> seen = game.Run("press LobbyManager RankedMatch", "wait 1");
+			game.Saw("photon room ana invite=", seen);
+			game.Saw("text message: LOOKING FOR A PLAYER", seen);
+			seen = game.Run("peer bob join", "peer bob rpc LobbyManager ServerAccepted true", "wait 1");
+			game.Saw("text message: PLAYER FOUND", seen);
+			game.Saw("show roomPanel", seen);
+			game.Saw("text player2Name: bob", seen);
+		}
+	}
+
+	[Fact]
+	public void RankedMatchJoinsAWaitingRoomButNotAnInvitation()
+	{
+		using (TestGame game = LoggedIn())
+		{
+			game.Run("peer carl open ana");
+			game.Saw("photon room ana invite=", game.Run("press LobbyManager RankedMatch", "wait 1"));
+			game.Run("press LobbyManager Cancel", "peer bob open");
+			List<string> seen = game.Run("press LobbyManager RankedMatch", "wait 1");
+			game.Saw("photon joined bob", seen);
+			game.Saw("rpc ServerAccepted True", seen);
+			game.Saw("text player2Name: bob", seen);
+		}
+	}
+
+	[Fact]
+	public void NobodyInTimeOrCancelLeavesTheRoom()
+	{
+		using (TestGame game = LoggedIn())
+		{
+			game.Run("press LobbyManager RankedMatch");
+			List<string> seen = game.Run("wait 31");
+			game.Saw("text message: No players found", seen);
+			game.Saw("photon left ana", seen);
+			game.Run("press LobbyManager RankedMatch", "wait 1");
+			seen = game.Run("press LobbyManager Cancel");
+			game.Saw("photon left ana", seen);
+			game.Saw("text message: ", seen);
+		}
+	}
+
+	[Fact]
+	public void ChallengeAFriendAndAcceptAChallenge()
+	{
+		using (TestGame game = LoggedIn())
+		{
+			game.Post("friendship.php", "id_user", "3", "username", "ana", "friendship_type", "2");
+			game.Post("friendship.php", "id_user", "1", "username", "carl", "friendship_type", "2");
+			game.Saw("text buttonText: ^c000FChallenge", game.Run("wait 15"));
+			List<string> seen = game.Run("click FriendButton(Clone)", "wait 1");
+			game.Saw("photon room ana invite=carl", seen);
+			game.Saw("text buttonText: ^c000FCancel Challenge", seen);
+			game.Saw("photon left ana", game.Run("click FriendButton(Clone)", "wait 1"));
+			game.Run("peer carl open ana");
+			game.Saw("text buttonText: ^c000FAccept Fight", game.Run("wait 15"));
+			seen = game.Run("click FriendButton(Clone)", "wait 1");
+			game.Saw("photon joined carl", seen);
+			game.Saw("text message: PLAYER FOUND", seen);
+		}
+	}
+
+	[Fact]
+	public void OnlineRoomSendsChoicesAndTheMasterStartsTheMatch()
+	{
+		using (TestGame game = LoggedIn())
+		{
+			List<string> seen = OnlineMatch(game);
+			game.Saw("photon properties team=brazil field=campo-brazil-calango id=1 user=ana score=0 coins=0 formation=0 onfield=false");
+			game.Saw("rpc SetTeam brazil");
+			game.Saw("rpc Player2Ready True");
+			game.Saw("text team2Name: Japan", seen);
+			game.Saw("text player2Ready: ^c0F0FREADY", seen);
+			game.Saw("rpc BeSureCanBeReady", seen);
+			game.Saw("rpc LoadLevel", seen);
+			game.Saw("scene multiplayer", seen);
+			game.Saw("text message: WAITING FOR OPPONENT", seen);
+		}
+	}
+
+	[Fact]
+	public void OnlineMatchPassesTurnsAndGoalsAndTheMasterReportsTheResult()
+	{
+		using (TestGame game = LoggedIn())
+		{
+			OnlineMatch(game);
+			Assert.DoesNotContain("photon instantiate bola", game.Lines);
+			BobOnTheField(game);
+			Assert.Equal(20, game.Lines.FindAll(l => l.StartsWith("photon instantiate botao")).Count);
+			dynamic control = game.Static("StaticData", "controlManager");
+			Assert.Equal(20, (int)control.enemyPlayers.Count);
+			game.Saw("rpc UsedTurn", game.Kick("botao2(Clone)", "ball(Clone)", 100));
+			game.Saw("text player2Goals: 1", game.Run("peer bob rpc ControlManager GoalP2", "wait 0.5"));
+			game.Run("wait 6", "peer bob rpc ControlManager Player1Turn", "wait 0.5");
+			Assert.Equal("Player1", control.turnOwner.ToString());
+			game.Find("ball(Clone)").transform.position = game.Find("goal2").transform.position;
+			List<string> seen = game.Run("wait 1");
+			game.Saw("rpc GoalP1", seen);
+			game.Saw("text player1Goals: 1", seen);
+			game.Run("wait 6", "peer bob rpc ControlManager Player1Turn", "wait 0.5");
+			control.turns = 0;
+			control.goalsPlayer1 = 2;
+			control.turnsPlayer1 = 1;
+			game.Kick("botao2(Clone)", "ball(Clone)", 100);
+			seen = game.Run("wait 3");
+			game.Saw("sound win", seen);
+			Assert.Equal(3, (int)game.Server.Find("ana").coins);
+			Assert.Equal(100, (int)game.Server.Find("ana").score);
+			Assert.Equal(0, (int)game.Server.Find("bob").score);
+		}
+	}
+
+	[Fact]
+	public void OpponentWhoLeavesLosesAndADroppedConnectionGoesToTheMenu()
+	{
+		using (TestGame game = LoggedIn())
+		{
+			OnlineMatch(game);
+			BobOnTheField(game);
+			List<string> seen = game.Run("peer bob leave", "wait 2");
+			game.Saw("text message: Player disconnected", seen);
+			game.Saw("analytics Disconnect", seen);
+			Assert.Equal(100, (int)game.Server.Find("ana").score);
+			Assert.Equal(3, (int)game.Server.Find("ana").coins);
+			game.Saw("scene mainmenu", game.Run("wait 6"));
+		}
+		using (TestGame game = LoggedIn())
+		{
+			OnlineMatch(game);
+			BobOnTheField(game);
+			game.Call("PhotonNetwork", "Disconnect");
+			game.Saw("scene mainmenu", game.Run("wait 3"));
+		}
+	}
+}
