@@ -129,6 +129,7 @@ public class OnlineTests
 			Assert.Equal(20, game.Lines.FindAll(l => l.StartsWith("photon instantiate botao")).Count);
 			dynamic control = game.Static("StaticData", "controlManager");
 			Assert.Equal(20, (int)control.enemyPlayers.Count);
+			Assert.Equal("bob", (string)game.Static("StaticData", "enemy").user);
 			game.Saw("rpc UsedTurn", game.Kick("botao2(Clone)", "ball(Clone)", 100));
 			game.Saw("text player2Goals: 1", game.Run("peer bob rpc ControlManager GoalP2", "wait 0.5"));
 			game.Run("wait 6", "peer bob rpc ControlManager Player1Turn", "wait 0.5");
@@ -143,6 +144,7 @@ public class OnlineTests
 			control.turnsPlayer1 = 1;
 			game.Kick("botao2(Clone)", "ball(Clone)", 100);
 			seen = game.Run("wait 3");
+			game.Saw("rpc Player2Turn", seen);
 			game.Saw("sound win", seen);
 			Assert.Equal(3, (int)game.Server.Find("ana").coins);
 			Assert.Equal(100, (int)game.Server.Find("ana").score);
@@ -170,6 +172,29 @@ public class OnlineTests
 			BobOnTheField(game);
 			game.Call("PhotonNetwork", "Disconnect");
 			game.Saw("scene mainmenu", game.Run("wait 3"));
+		}
+	}
+
+	[Fact]
+	public void OnlyTheMasterReportsTheResult()
+	{
+		using (TestGame game = LoggedIn())
+		{
+			game.Run("peer bob open", "press LobbyManager RankedMatch", "wait 1", "press RoomManager Brazil", "press RoomManager UpdateMiniField", "press RoomManager Ready");
+			foreach (string property in new[] { "team japan", "field campo-japan-himawari", "id 2", "user bob", "score 0", "coins 0", "formation 0", "onfield false" })
+				game.Run("peer bob set " + property);
+			game.Run("peer bob rpc RoomManager SetTeam japan", "peer bob rpc RoomManager Player2Ready true", "wait 4");
+			Assert.DoesNotContain("rpc LoadLevel", game.Lines);
+			game.Saw("scene multiplayer", game.Run("peer bob rpc RoomManager LoadLevel", "wait 2"));
+			BobOnTheField(game);
+			dynamic control = game.Static("StaticData", "controlManager");
+			game.Run("peer bob rpc ControlManager Player2Turn", "wait 0.5");
+			control.turns = 0;
+			control.turnsPlayer2 = 1;
+			game.Kick("botao1(Clone)", "ball(Clone)", 100);
+			game.Saw("sound draw", game.Run("wait 3"));
+			Assert.Equal(0, (int)game.Server.Find("ana").coins);
+			Assert.Equal(0, (int)game.Server.Find("bob").coins);
 		}
 	}
 }
