@@ -47,6 +47,7 @@ public class Session : IDisposable
 {
 	readonly Action<string> write;
 	readonly Dictionary<Component, string> shownTexts = new Dictionary<Component, string>();
+	readonly Dictionary<Renderer, string> shownLooks = new Dictionary<Renderer, string>();
 	AccountServer server;
 
 	public List<string> Lines = new List<string>();
@@ -82,13 +83,22 @@ public class Session : IDisposable
 		write(line);
 	}
 
-	/// <summary>Shows each text mesh's and text input's text when it changed.</summary>
+	/// <summary>Shows each text mesh's and text input's text, and each renderer's texture and visibility, when they changed.</summary>
 	void ShowTexts()
 	{
 		foreach (GameObject g in Engine.Live())
 		{
 			if (!g.activeInHierarchy)
 				continue;
+			Renderer renderer = g.GetComponent<Renderer>();
+			if (renderer != null)
+			{
+				Texture texture = renderer.material.mainTexture;
+				string look = (renderer.enabled ? "show" : "hide") + (texture == null ? string.Empty : texture.name), before;
+				if (shownLooks.TryGetValue(renderer, out before) && look != before)
+					Print(look.StartsWith("show") == before.StartsWith("show") ? "texture " + g.name + ": " + (texture == null ? "none" : texture.name) : look.Substring(0, 4) + " " + g.name);
+				shownLooks[renderer] = look;
+			}
 			tk2dTextMesh mesh = g.GetComponent<tk2dTextMesh>();
 			tk2dUITextInput input = g.GetComponent<tk2dUITextInput>();
 			Component shownBy = (Component)mesh ?? input;

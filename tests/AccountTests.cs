@@ -76,6 +76,8 @@ public class AccountTests
 			game.Post("score.php", "id_user", "1", "score", "100", "score_type", "1");
 			List<string> seen = game.LogIn("ana", "secret");
 			game.Saw("text userScore: 100", seen);
+			game.Saw("text countOfPlayers: 1", seen);
+			game.Saw("text userPing: ^c0F0F0", seen);
 			game.Saw("text usersText: ^c000F   1. bob\n   ^c666F2. ana^c000F\n", seen);
 			game.Saw("text rankingsText: ^CD90000FFB\n^C660000FFE\n", seen);
 			game.Saw("text usersText: ^c000F   ^c666F1. ana^c000F\n", game.Run("press LobbyManager WeeklyTab"));

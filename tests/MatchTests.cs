@@ -71,6 +71,7 @@ public class MatchTests
 			game.Saw("text player2Turns: 5", seen);
 			game.Saw("text turns: Turns Left: 14", seen);
 			game.Saw("text player2Turns: 4", seen);
+			Assert.True((float)game.Find("goalKeeper2").transform.position.z != 0.66f || (float)game.Find("goalKeeper2").transform.position.x != 0f);
 		}
 	}
 

@@ -176,6 +176,27 @@ public class OnlineTests
 	}
 
 	[Fact]
+	public void BuyingASpecialOnlineShowsItsQuantity()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Account("ana", "secret");
+			game.Server.Find("ana").coins = 30;
+			game.LogIn("ana", "secret");
+			game.Run("press LobbyManager RankedMatch", "wait 1", "peer bob join", "peer bob rpc LobbyManager ServerAccepted true", "wait 1", "press RoomManager Specials");
+			Assert.True(game.Component("lock7", "StoreLock").isLocked);
+			game.Saw("text itemPrice: 20", game.Run("press lock7 Click"));
+			List<string> seen = game.Run("press StoreManager Buy", "wait 2");
+			Assert.Equal(10, (int)game.Server.Find("ana").coins);
+			Assert.False(game.Component("lock7", "StoreLock").isLocked);
+			Assert.Equal(1, (int)game.Component("7", "Special").quantity);
+			game.Saw("text quantityText: 1", seen);
+			game.Run("press lock1 Click");
+			Assert.True(game.Find("buyButton") == null);
+		}
+	}
+
+	[Fact]
 	public void OnlyTheMasterReportsTheResult()
 	{
 		using (TestGame game = LoggedIn())
