@@ -14,10 +14,13 @@ public class OnlineTests
 	}
 
 	/// <summary>Ana opens a ranked room, bob joins it, both pick and get ready: the match starts.</summary>
-	static List<string> OnlineMatch(TestGame game)
+	static List<string> OnlineMatch(TestGame game, params int[] specials)
 	{
 		game.Run("press LobbyManager RankedMatch", "wait 1", "peer bob join", "peer bob rpc LobbyManager ServerAccepted true", "wait 1",
-			"press RoomManager Brazil", "press RoomManager UpdateMiniField", "press RoomManager Ready");
+			"press RoomManager Brazil", "press RoomManager UpdateMiniField", "press RoomManager Specials");
+		foreach (int special in specials)
+			game.Run("press " + special + " Click");
+		game.Run("press RoomManager Ready");
 		foreach (string property in new[] { "team japan", "field campo-japan-himawari", "id 2", "user bob", "score 0", "coins 0", "formation 0", "onfield false" })
 			game.Run("peer bob set " + property);
 		return game.Run("peer bob rpc RoomManager SetTeam japan", "peer bob rpc RoomManager SetField campo-japan-himawari",
@@ -193,6 +196,34 @@ public class OnlineTests
 			game.Saw("text quantityText: 1", seen);
 			game.Run("press lock1 Click");
 			Assert.True(game.Find("buyButton") == null);
+		}
+	}
+
+	[Fact]
+	public void TargetAndZoomSpecialsActOnTheOtherPlayer()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Account("ana", "secret");
+			game.Account("bob", "pw1");
+			game.Server.Find("ana").specials["8"] = 1;
+			game.Server.Find("ana").specials["17"] = 1;
+			game.LogIn("ana", "secret");
+			OnlineMatch(game, 8, 17);
+			BobOnTheField(game);
+			dynamic control = game.Static("StaticData", "controlManager");
+			control.turnsPlayer1 = 1;
+			game.Kick("botao2(Clone)", "ball(Clone)", 100);
+			game.Saw("rpc Player2Turn", game.Run("wait 3"));
+			List<string> seen = game.Run("press 8(Clone) Click", "press 17(Clone) Click", "wait 1");
+			game.Saw("rpc ReducedEnemyTarget", seen);
+			game.Saw("rpc ForceZoomIn", seen);
+			Assert.Equal(0, (int)game.Server.Find("ana").specials["17"]);
+			game.Saw("rpc NormalEnemyTarget", game.Run("wait 40"));
+			game.Run("peer bob rpc ControlManager ForceZoomIn", "wait 0.5");
+			Assert.Equal(0.3f, (float)game.Find("Main Camera").camera.orthographicSize, 3);
+			game.Run("peer bob rpc ControlManager CancelZoomInForced", "wait 0.5");
+			Assert.NotEqual(0.3f, (float)game.Find("Main Camera").camera.orthographicSize, 3);
 		}
 	}
 
