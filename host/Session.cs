@@ -72,7 +72,7 @@ public class Session : IDisposable
 		StaticData.url = server.Url;
 		Scenes.Register();
 		Engine.LoadScene("init");
-		for (int i = 0; i < 900 && (Application.loadedLevelName != "mainmenu" || StaticData.loadingManager.IsLoading()); i++)
+		for (int i = 0; i < 900 && Application.loadedLevelName != "mainmenu"; i++)
 			Engine.Frame();
 		Wait(2f);
 	}
