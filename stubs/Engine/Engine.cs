@@ -82,11 +82,10 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
-			GameObject found = null;
 			foreach (GameObject g in objects)
 				if (!g.isDestroyed && g.name == name && g.activeInHierarchy)
-					found = found ?? g;
-			return found;
+					return g;
+			return null;
 		}
 
 		#region messages

@@ -235,8 +235,7 @@ namespace UnityEngine
 					if (!b.Contact(sphere, out normal, out depth))
 						continue;
 					var pair = a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
-					bool entered = !touching.Contains(pair) && now.Add(pair);
-					now.Add(pair);
+					bool entered = now.Add(pair) && !touching.Contains(pair);
 					if (a.isTrigger || b.isTrigger)
 					{
 						if (entered)
