@@ -21,10 +21,16 @@ public class OnlineTests
 		foreach (int special in specials)
 			game.Run("press " + special + " Click");
 		game.Run("press RoomManager Ready");
+		return BobReady(game, "wait 6");
+	}
+
+	/// <summary>Bob publishes his choices, sends them and says he is ready.</summary>
+	static List<string> BobReady(TestGame game, string wait)
+	{
 		foreach (string property in new[] { "team japan", "field campo-japan-himawari", "id 2", "user bob", "score 0", "coins 0", "formation 0", "onfield false" })
 			game.Run("peer bob set " + property);
 		return game.Run("peer bob rpc RoomManager SetTeam japan", "peer bob rpc RoomManager SetField campo-japan-himawari",
-			"peer bob rpc RoomManager Player2Ready true", "wait 6");
+			"peer bob rpc RoomManager Player2Ready true", wait);
 	}
 
 	static void BobOnTheField(TestGame game)
@@ -233,9 +239,7 @@ public class OnlineTests
 		using (TestGame game = LoggedIn())
 		{
 			game.Run("peer bob open", "press LobbyManager RankedMatch", "wait 1", "press RoomManager Brazil", "press RoomManager UpdateMiniField", "press RoomManager Ready");
-			foreach (string property in new[] { "team japan", "field campo-japan-himawari", "id 2", "user bob", "score 0", "coins 0", "formation 0", "onfield false" })
-				game.Run("peer bob set " + property);
-			game.Run("peer bob rpc RoomManager SetTeam japan", "peer bob rpc RoomManager Player2Ready true", "wait 4");
+			BobReady(game, "wait 4");
 			Assert.DoesNotContain("rpc LoadLevel", game.Lines);
 			game.Saw("scene multiplayer", game.Run("peer bob rpc RoomManager LoadLevel", "wait 2"));
 			BobOnTheField(game);
