@@ -52,7 +52,13 @@ public static class Build
 	/// <summary>A tk2d button on its own object that sends message to target.</summary>
 	public static tk2dButton Button(string name, GameObject parent, GameObject target, string message, bool active = true)
 	{
-		tk2dButton button = Add<tk2dButton>(Obj(name, parent, active));
+		return Obj(name, parent, active).Sends(target, message);
+	}
+
+	/// <summary>Makes an object, such as a flag or a tab, a tk2d button that sends message to target.</summary>
+	public static tk2dButton Sends(this GameObject go, GameObject target, string message)
+	{
+		tk2dButton button = Add<tk2dButton>(go);
 		button.targetObject = target;
 		button.messageName = message;
 		return button;

@@ -9,6 +9,7 @@ public static partial class Scenes
 	{
 		Camera uiCamera = Add<Camera>(Obj("tk2dCamera"));
 		uiCamera.orthographic = true;
+		uiCamera.orthographicSize = 1f;
 
 		AudioManagerObject();
 		GameObject volumeButton = Obj("volumeButton", null, true, "VolumeButton");
@@ -35,6 +36,8 @@ public static partial class Scenes
 		login.usernameInput = TextInput("usernameInput", login.loginBox);
 		login.passwordInput = TextInput("passwordInput", login.loginBox);
 		login.messageLabel = Text("messageLabel", login.loginBox);
+		Button("loginButton", login.loginBox, login.gameObject, "Login");
+		Button("signupButton", login.loginBox, login.gameObject, "Signup");
 		login.message = Text("message", loginPanel);
 
 		SignupManager signup = Add<SignupManager>(Obj("SignupManager"));
@@ -45,6 +48,7 @@ public static partial class Scenes
 		signup.pass2 = TextInput("pass2", signupPanel);
 		signup.email = TextInput("email", signupPanel);
 		signup.message = Text("message", signupPanel);
+		Button("createAccountButton", signupPanel, signup.gameObject, "CreateAccount");
 
 		Add<FriendsManager>(Obj("FriendsManager"));
 		LobbyObject(lobbyPanel, roomPanel, loginPanel, signupPanel);
@@ -52,6 +56,9 @@ public static partial class Scenes
 		ShopManager shop = Add<ShopManager>(Obj("ShopManager"));
 		shop.shop = Obj("shop", null, false);
 		shop.processing = Obj("processing", shop.shop, false);
+		foreach (string message in new[] { "Buy1", "Buy2", "Buy3", "Buy4", "Buy5", "CloseStore" })
+			Button(message + "Button", shop.shop, shop.gameObject, message);
+		Button("shopButton", lobbyPanel, shop.gameObject, "OpenStore");
 
 		StartManager start = Add<StartManager>(Obj("StartManager"));
 		start.startPanel = startPanel;
@@ -65,6 +72,8 @@ public static partial class Scenes
 			Button(message + "Button", startPanel, start.gameObject, message);
 		foreach (string message in new[] { "Easy", "Normal", "Hard", "Back" })
 			Button(message + "Button", singleplayerPanel, start.gameObject, message);
+		Button("BackButton", creditsPanel, start.gameObject, "Back");
+		Button("BackButton", tutorialPanel, start.gameObject, "Back");
 		Button("TrainingButton", lobbyPanel, start.gameObject, "Training");
 
 		MainMenuManager menu = Add<MainMenuManager>(Obj("MainMenuManager"));
@@ -76,6 +85,8 @@ public static partial class Scenes
 		menu.bgCredits = Sprite("bgCredits", null, false).gameObject;
 		menu.bgTutorial = Sprite("bgTutorial", null, false).gameObject;
 		menu.versionText = Text("versionText", startPanel);
+		volumeButton.Sends(menu.gameObject, "Mute");
+		muteButton.Sends(menu.gameObject, "UnMute");
 
 		GameObject reporter = Obj("Reporter");
 		Add<Reporter>(reporter);
@@ -128,10 +139,12 @@ public static partial class Scenes
 		lobby.rankedMatchButton = Button("rankedMatchButton", lobbyPanel, lobby.gameObject, "RankedMatch");
 		lobby.cancelButton = Button("cancelButton", lobbyPanel, lobby.gameObject, "Cancel");
 		lobby.message = Text("message", lobbyPanel);
+		Button("logoutButton", lobbyPanel, lobby.gameObject, "Logout");
 		string[] rankings = { "Global", "Daily", "Weekly", "Monthly" };
 		foreach (string tab in rankings)
 		{
 			lobby.tabsRanking.Add(Shown("tab" + tab, lobbyPanel));
+			lobby.tabsRanking[lobby.tabsRanking.Count - 1].Sends(lobby.gameObject, tab + "Tab");
 			lobby.tabsRankingText.Add(Text("tab" + tab + "Text", lobbyPanel));
 		}
 		lobby.usersText = Text("usersText", lobbyPanel);
@@ -140,12 +153,14 @@ public static partial class Scenes
 		foreach (string tab in new[] { "Friends", "Add" })
 		{
 			lobby.tabsFriends.Add(Shown("tab" + tab, lobbyPanel));
+			lobby.tabsFriends[lobby.tabsFriends.Count - 1].Sends(lobby.gameObject, tab + "Tab");
 			lobby.tabsFriendsText.Add(Text("tab" + tab + "Text", lobbyPanel));
 		}
 		lobby.tabFriendsList = Obj("tabFriendsList", lobbyPanel);
 		lobby.tabFriendsAdd = Obj("tabFriendsAdd", lobbyPanel, false);
 		lobby.usernameInput = TextInput("usernameInput", lobby.tabFriendsAdd);
 		lobby.messageAdd = Text("messageAdd", lobby.tabFriendsAdd);
+		Button("addButton", lobby.tabFriendsAdd, lobby.gameObject, "Add");
 		lobby.friendButtonPrefab = (GameObject)Resources.Load("FriendButton");
 		lobby.friendsText = Text("friendsText", lobby.tabFriendsList);
 		lobby.waypointButton1 = Obj("waypointButton1", lobby.tabFriendsList).At(0.5f, 0, 0).transform;
@@ -174,6 +189,7 @@ public static partial class Scenes
 		foreach (string tab in new[] { "Team", "Stadium", "Specials" })
 		{
 			room.tabs.Add(Shown("tab" + tab, roomPanel));
+			room.tabs[room.tabs.Count - 1].Sends(room.gameObject, tab);
 			room.tabsText.Add(Text("tab" + tab + "Text", roomPanel));
 		}
 		room.teamsGroup = Obj("teamsGroup", roomPanel);
@@ -194,16 +210,16 @@ public static partial class Scenes
 		room.waypointSpecial1 = Obj("waypointSpecial1", room.boxPlayer1).At(-0.6f, -0.4f, 0).transform;
 		room.waypointSpecial2 = Obj("waypointSpecial2", room.boxPlayer1).At(-0.4f, -0.4f, 0).transform;
 		room.waypointSpecial3 = Obj("waypointSpecial3", room.boxPlayer1).At(-0.2f, -0.4f, 0).transform;
-		foreach (string button in new[] { "Team", "Stadium", "Specials", "FieldLeft", "FieldRight", "UpdateMiniField", "AddRandomSpecial", "Surrender" })
-			Button(button + "Button", roomPanel, room.gameObject, button);
+		foreach (string button in new[] { "FieldLeft", "FieldRight", "UpdateMiniField" })
+			Button(button + "Button", room.fieldsGroup, room.gameObject, button);
+		Button("AddRandomSpecialButton", room.specialsGroup, room.gameObject, "AddRandomSpecial");
+		Button("SurrenderButton", roomPanel, room.gameObject, "Surrender");
 
 		foreach (string team in Teams)
 		{
 			GameObject flag = Shown(Capital(team), room.teamsGroup);
 			flag.renderer.material.mainTexture = Texture("selecoes/" + team);
-			tk2dButton button = Add<tk2dButton>(flag);
-			button.targetObject = room.gameObject;
-			button.messageName = Capital(team);
+			flag.Sends(room.gameObject, Capital(team));
 			Lock("lock" + Capital(team), flag, StoreLock.LockType.Team);
 		}
 		TeamGridObject(room.teamsGroup);

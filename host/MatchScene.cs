@@ -199,6 +199,8 @@ public static partial class Scenes
 		Add<PhotonView>(tactics.gameObject);
 		tactics.formations.Add(FormationObject("4-4-2", Formation442));
 		tactics.formations.Add(FormationObject("4-3-3", Formation433));
+		Button("formation0Button", hud.formation, tactics.gameObject, "Formation0");
+		Button("formation1Button", hud.formation, tactics.gameObject, "Formation1");
 		tactics.team1Button1 = Point("team1Button1", null, -0.04f, ButtonY, -0.035f);
 		tactics.team1Button2 = Point("team1Button2", null, 0.04f, ButtonY, -0.035f);
 		tactics.team2Button1 = Point("team2Button1", null, -0.04f, ButtonY, 0.035f);
@@ -226,9 +228,12 @@ public static partial class Scenes
 		hud.turns = Text("turns", h);
 		hud.formationText = Text("formationText", h);
 		hud.settings = Obj("settings", h, false);
-		Obj("volumeButton", hud.settings, true, "VolumeButton");
-		Obj("muteButton", hud.settings, true, "MuteButton");
+		Obj("volumeButton", hud.settings, true, "VolumeButton").Sends(h, "Mute");
+		Obj("muteButton", hud.settings, true, "MuteButton").Sends(h, "UnMute");
+		Button("formationButton", h, h, "Formation");
+		Button("surrenderButton", h, h, "Surrender");
 		hud.formation = Obj("formation", h, false);
+		Button("closeFormationButton", hud.formation, h, "CloseFormation");
 		hud.winner = Sprite("winner", h, false);
 		hud.loser = Sprite("loser", h, false);
 		hud.draw = Sprite("draw", h, false);

@@ -108,9 +108,7 @@ public static partial class Scenes
 		special.nameText = Text("nameText", go);
 		special.quantityText = Text("quantityText", go);
 		Add<tk2dSprite>(go).SetSprite(number.ToString());
-		tk2dButton button = Add<tk2dButton>(go);
-		button.targetObject = go;
-		button.messageName = "Click";
+		go.Sends(go, "Click");
 		Add<BoxCollider>(go).size = new Vector3(0.1f, 0.1f, 0.1f);
 		return go;
 	}
@@ -123,9 +121,7 @@ public static partial class Scenes
 		storeLock.type = type;
 		Add<tk2dSprite>(go);
 		Add<BoxCollider>(go).size = new Vector3(0.1f, 0.1f, 0.1f);
-		tk2dButton button = Add<tk2dButton>(go);
-		button.targetObject = go;
-		button.messageName = "Click";
+		go.Sends(go, "Click");
 		storeLock.priceText = Text("priceText", go);
 		return storeLock;
 	}

@@ -132,7 +132,7 @@ public class Session : IDisposable
 				Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
 				return;
 			case "press":
-				Target(words[1])?.SendMessage(words[2]);
+				Press(words[1], words[2]);
 				break;
 			case "click":
 				Target(words[1])?.SendMessage("OnMouseDown");
@@ -188,6 +188,34 @@ public class Session : IDisposable
 		if (target == null)
 			Print("no object " + name);
 		return target;
+	}
+
+	/// <summary>Presses the button that sends message to target, where the player can see one.</summary>
+	void Press(string target, string message)
+	{
+		foreach (GameObject g in Engine.Live())
+		{
+			tk2dButton button = g.GetComponent<tk2dButton>();
+			if (button != null && button.targetObject != null && button.targetObject.name == target && button.messageName == message
+				&& g.activeInHierarchy && (g.collider == null || g.collider.enabled) && InView(g.transform.position))
+			{
+				button.targetObject.SendMessage(message);
+				return;
+			}
+		}
+		Print("no button " + target + " " + message);
+	}
+
+	/// <summary>Whether a camera of the scene shows that point.</summary>
+	static bool InView(Vector3 position)
+	{
+		foreach (Camera camera in Camera.allCameras)
+		{
+			Vector3 p = camera.WorldToScreenPoint(position);
+			if ((camera.orthographic || p.z > 0) && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height)
+				return true;
+		}
+		return false;
 	}
 
 	/// <summary>A screen point: two numbers, or an object's name for where it shows on screen.</summary>

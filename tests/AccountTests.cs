@@ -26,18 +26,20 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void OutdatedVersionKeepsLoginHidden()
+	public void OutdatedVersionKeepsLoginOutOfReach()
 	{
 		using (TestGame game = new TestGame(null, "--last-version", "0.10.0"))
 		{
-			List<string> seen = game.Run("press StartManager PlayOnline", "wait 2");
+			game.Account("ana", "secret1");
+			List<string> seen = game.LogIn("ana", "secret1");
 			game.Saw("text message: Version outdated. Please update to 0.10.0", seen);
-			Assert.True(game.Find("loginBox").transform.position.y > 3f);
+			game.Saw("no button LoginManager Login", seen);
+			Assert.DoesNotContain("show lobbyPanel", seen);
 		}
 		using (TestGame same = new TestGame(null, "--last-version", "0.9.19"))
 		{
-			same.Run("press StartManager PlayOnline", "wait 2");
-			Assert.Equal(0.2f, same.Find("loginBox").transform.position.y, 3);
+			same.Account("ana", "secret1");
+			same.Saw("show lobbyPanel", same.LogIn("ana", "secret1"));
 		}
 	}
 

@@ -23,7 +23,7 @@ public class MatchTests
 			game.Saw("text fieldNameText: Zarangollo Stadium", seen);
 			game.Saw("text fieldCountryText: Spain", seen);
 			game.Saw("text fieldNameText: Santarosa Stadium", game.Run("press RoomManager FieldRight"));
-			game.Run("press RoomManager Brazil", "press RoomManager UpdateMiniField");
+			game.Run("press RoomManager Team", "press RoomManager Brazil", "press RoomManager Stadium", "press RoomManager UpdateMiniField");
 			game.Saw("text message: Choose a different team", game.Run("press RoomManager Ready"));
 			game.Saw("show startPanel", game.Run("press RoomManager Surrender"));
 		}

@@ -19,9 +19,9 @@ public class MenuTests
 			game.Saw("show roomPanel", seen);
 			game.Saw("hide singleplayerPanel", seen);
 			Assert.Equal(3, game.Static("StaticData", "aiLevel"));
-			game.Run("press StartManager Back", "press StartManager QuickMatch", "press StartManager Easy");
+			game.Run("press RoomManager Surrender", "press StartManager QuickMatch", "press StartManager Easy");
 			Assert.Equal(1, game.Static("StaticData", "aiLevel"));
-			seen = game.Run("press StartManager Like", "press StartManager Website", "press StartManager Email", "press StartManager Callalor");
+			seen = game.Run("press RoomManager Surrender", "press StartManager Like", "press StartManager Website", "press StartManager Email", "press StartManager Callalor");
 			Assert.Equal(4, seen.FindAll(l => l.StartsWith("url ")).Count);
 			game.Saw("url mailto:contact@game.example", seen);
 		}
@@ -41,7 +41,7 @@ public class MenuTests
 		{
 			again.Run("press StartManager QuickMatch", "press StartManager Normal");
 			again.Saw("text fieldNameText: Estádio Calango", again.Run("press RoomManager Stadium"));
-			again.Run("press StartManager Us");
+			again.Run("press RoomManager Surrender", "press StartManager Us", "press StartManager QuickMatch", "press StartManager Normal", "press RoomManager Stadium");
 			again.Saw("text fieldNameText: Brosno Stadium", again.Run("press RoomManager FieldLeft"));
 		}
 	}
@@ -91,13 +91,15 @@ public class MenuTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			Assert.Contains(game.Run("press StartManager Nothing"), l => l.StartsWith("logview error SendMessage Nothing"));
 			dynamic decoration = game.Find("decoration").transform;
 			float before = decoration.eulerAngles.y;
 			game.Run("wait 0.5");
 			Assert.Equal((before + 50f) % 360f, decoration.eulerAngles.y, 1);
 			game.Run("key A");
 			Assert.Equal(0.05f, game.Find("testObject1").transform.position.y, 3);
+			game.Account("ana", "secret1");
+			game.LogIn("ana", "secret1");
+			game.Saw("logview log OnDisconnectedFromPhoton", game.Run("press LobbyManager Logout"));
 		}
 	}
 }

@@ -65,7 +65,7 @@ public class OnlineTests
 		{
 			game.Run("peer carl open ana");
 			game.Saw("photon room ana invite=", game.Run("press LobbyManager RankedMatch", "wait 1"));
-			game.Run("press LobbyManager Cancel", "peer bob open");
+			game.Run("press LobbyManager Cancel", "peer bob open", "wait 1");
 			List<string> seen = game.Run("press LobbyManager RankedMatch", "wait 1");
 			game.Saw("photon joined bob", seen);
 			game.Saw("rpc ServerAccepted True", seen);
