@@ -3,7 +3,8 @@ using System.Globalization;
 
 /// <summary>
 /// The other side of the network: "peer NAME open [INVITE]", "peer NAME join", "peer NAME set KEY
-/// VALUE", "peer NAME rpc OBJECT METHOD [ARGS]", "peer NAME make PREFAB", "peer NAME online",
+/// VALUE", "peer NAME rpc OBJECT METHOD [ARGS]", "peer NAME make PREFAB [OBJECT]" (at that object's
+/// place), "peer NAME online",
 /// "peer NAME offline", "peer NAME leave". Properties are strings, as the game reads them; RPC
 /// arguments are ints, floats (with a point), true/false, or strings.
 /// </summary>
@@ -30,7 +31,7 @@ public static class Peers
 				PhotonNetwork.PeerRpc(name, words[3], words[4], args.ToArray());
 				break;
 			case "make":
-				PhotonNetwork.PeerInstantiate(name, words[3]);
+				PhotonNetwork.PeerInstantiate(name, words[3], words.Length > 4 ? string.Join(" ", words, 4, words.Length - 4) : null);
 				break;
 			case "online":
 				PhotonNetwork.PeerOnline(name, true);

@@ -163,6 +163,9 @@ public class Session : IDisposable
 			case "peer":
 				Peers.Run(words);
 				break;
+			case "drop":
+				PhotonNetwork.Disconnect();
+				break;
 			default:
 				Print("unknown command " + words[0]);
 				return;

@@ -157,7 +157,7 @@ public class CoinsManager : MonoBehaviour {
         Debug.LogError(www.text);
       }
       else {
-        StaticData.user.coins += coins;
+        user.coins += coins;
         StartCoroutine(StaticData.lobbyManager.UpdateUserData());
       }
     }

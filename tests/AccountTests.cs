@@ -84,8 +84,7 @@ public class AccountTests
 			game.Saw("text rankingsText: ^CD90000FFB\n^C660000FFE\n", seen);
 			game.Saw("text usersText: ^c000F   ^c666F1. ana^c000F\n", game.Run("press LobbyManager WeeklyTab"));
 			game.Saw("text usersText: ^c000F   1. bob\n   ^c666F2. ana^c000F\n", game.Run("press LobbyManager MonthlyTab"));
-			game.Call("PhotonNetwork", "Disconnect");
-			seen = game.Run("wait 3");
+			seen = game.Run("drop", "wait 3");
 			game.Saw("hide lobbyPanel", seen);
 			game.Saw("scene mainmenu", seen);
 		}

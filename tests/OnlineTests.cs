@@ -35,7 +35,7 @@ public class OnlineTests
 
 	static void BobOnTheField(TestGame game)
 	{
-		game.Run("peer bob set onfield true", "wait 1", "peer bob make bola", "peer bob make goleiro2");
+		game.Run("peer bob set onfield true", "wait 1", "peer bob make bola", "peer bob make goleiro2 WaypointGoalkeeper2");
 		for (int i = 0; i < 10; i++)
 			game.Run("peer bob make botao2");
 		for (int i = 0; i < 10; i++)
@@ -48,7 +48,9 @@ public class OnlineTests
 	{
 		using (TestGame game = LoggedIn())
 		{
-			List<string> seen = game.Run("press LobbyManager RankedMatch", "wait 1");
+			List<string> seen = game.Run("peer zeca rpc LobbyManager ServerAccepted true");
+			Assert.Equal(new[] { "rpc ServerAccepted from zeca not delivered: not in this room" }, seen);
+			seen = game.Run("press LobbyManager RankedMatch", "wait 1");
 			game.Saw("photon room ana invite=", seen);
 			game.Saw("text message: LOOKING FOR A PLAYER", seen);
 			seen = game.Run("peer bob join", "peer bob rpc LobbyManager ServerAccepted true", "wait 1");
@@ -135,6 +137,8 @@ public class OnlineTests
 			OnlineMatch(game);
 			Assert.DoesNotContain("photon instantiate bola", game.Lines);
 			BobOnTheField(game);
+			Assert.Equal(0.66f, game.Find("goleiro2(Clone)").transform.position.z, 3);
+			Assert.Equal(0f, game.Find("ball(Clone)").transform.position.magnitude, 1);
 			Assert.Equal(20, game.Lines.FindAll(l => l.StartsWith("photon instantiate botao")).Count);
 			dynamic control = game.Static("StaticData", "controlManager");
 			Assert.Equal(20, (int)control.enemyPlayers.Count);
@@ -149,15 +153,17 @@ public class OnlineTests
 			game.Saw("text player1Goals: 1", seen);
 			game.Run("wait 6", "peer bob rpc ControlManager Player1Turn", "wait 0.5");
 			control.turns = 0;
-			control.goalsPlayer1 = 2;
+			control.goalsPlayer2 = 2;
 			control.turnsPlayer1 = 1;
 			game.Kick("botao2(Clone)", "ball(Clone)", 100);
 			seen = game.Run("wait 3");
 			game.Saw("rpc Player2Turn", seen);
-			game.Saw("sound win", seen);
-			Assert.Equal(3, (int)game.Server.Find("ana").coins);
-			Assert.Equal(100, (int)game.Server.Find("ana").score);
-			Assert.Equal(0, (int)game.Server.Find("bob").score);
+			game.Saw("sound lose", seen);
+			Assert.Equal(3, (int)game.Server.Find("bob").coins);
+			Assert.Equal(100, (int)game.Server.Find("bob").score);
+			Assert.Equal(0, (int)game.Server.Find("ana").coins);
+			Assert.Equal("0", (string)game.Component("quantity", "tk2dTextMesh").text);
+			Assert.Single(game.Run("wait 6").FindAll(l => l == "scene mainmenu"));
 		}
 	}
 
@@ -179,8 +185,7 @@ public class OnlineTests
 		{
 			OnlineMatch(game);
 			BobOnTheField(game);
-			game.Call("PhotonNetwork", "Disconnect");
-			game.Saw("scene mainmenu", game.Run("wait 3"));
+			game.Saw("scene mainmenu", game.Run("drop", "wait 3"));
 		}
 	}
 
