@@ -217,6 +217,8 @@ public static partial class Scenes
 		GameObject h = hud.gameObject;
 		hud.player1Goals = Text("player1Goals", h);
 		hud.player2Goals = Text("player2Goals", h);
+		hud.player1Goals.text = "0";
+		hud.player2Goals.text = "0";
 		hud.player1Name = Text("player1Name", h);
 		hud.player2Name = Text("player2Name", h);
 		hud.player1Turns = Text("player1Turns", h);

@@ -166,6 +166,11 @@ public class Session : IDisposable
 			case "drop":
 				PhotonNetwork.Disconnect();
 				break;
+			case "look":
+				GameObject looked = Target(rest);
+				if (looked != null)
+					Print(Look(looked));
+				break;
 			default:
 				Print("unknown command " + words[0]);
 				return;
@@ -191,6 +196,33 @@ public class Session : IDisposable
 		if (target == null)
 			Print("no object " + name);
 		return target;
+	}
+
+	/// <summary>Where an object is and how it shows: place, turn, scale, shown or hidden, its camera's view, texture and text.</summary>
+	static string Look(GameObject g)
+	{
+		Transform t = g.transform;
+		Renderer renderer = g.GetComponent<Renderer>();
+		string line = "look " + g.name + ": position " + Show(t.position) + " rotation " + Show(t.eulerAngles) + " scale " + Show(t.localScale)
+			+ (renderer == null || renderer.enabled ? " shown" : " hidden");
+		Camera camera = g.GetComponent<Camera>();
+		if (camera != null)
+			line += string.Format(CultureInfo.InvariantCulture, " fieldOfView {0:F1} orthographicSize {1:F3}", camera.fieldOfView, camera.orthographicSize);
+		tk2dBaseSprite sprite = g.GetComponent<tk2dBaseSprite>();
+		if (renderer != null && renderer.material.mainTexture != null)
+			line += " texture " + renderer.material.mainTexture.name;
+		else if (sprite != null && sprite.spriteName != string.Empty)
+			line += " sprite " + sprite.spriteName;
+		tk2dTextMesh mesh = g.GetComponent<tk2dTextMesh>();
+		tk2dUITextInput input = g.GetComponent<tk2dUITextInput>();
+		if (mesh != null || input != null)
+			line += " text " + (mesh != null ? mesh.text : input.Text);
+		return line;
+	}
+
+	static string Show(Vector3 v)
+	{
+		return string.Format(CultureInfo.InvariantCulture, "({0:F3}, {1:F3}, {2:F3})", v.x, v.y, v.z);
 	}
 
 	/// <summary>Presses the button that sends message to target, where the player can see one.</summary>

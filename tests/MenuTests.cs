@@ -95,8 +95,7 @@ public class MenuTests
 			float before = decoration.eulerAngles.y;
 			game.Run("wait 0.5");
 			Assert.Equal((before + 50f) % 360f, decoration.eulerAngles.y, 1);
-			game.Run("key A");
-			Assert.Equal(0.05f, game.Find("testObject1").transform.position.y, 3);
+			Assert.Contains(game.Run("key A", "look testObject1"), l => l.StartsWith("look testObject1: position (1.000, 0.050, 0.000)"));
 			game.Account("ana", "secret1");
 			game.LogIn("ana", "secret1");
 			game.Saw("logview log OnDisconnectedFromPhoton", game.Run("press LobbyManager Logout"));

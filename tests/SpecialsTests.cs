@@ -67,6 +67,10 @@ public class MatchSpecialsTests
 			Assert.Equal(0.125f, (float)game.Static("StaticData", "maxPlayerForce"), 4);
 			Assert.Equal(0.36f, (float)game.Static("StaticData", "targetDistance"), 4);
 			Assert.Equal(1.2f, (float)game.Find("player1Button3").transform.localScale.x, 3);
+			for (int i = 1; i <= 10; i++)
+				Assert.InRange((float)game.Find("player1Button" + i).transform.position.x, -0.45f, 0.45f);
+			game.Kick("player1Button1", "ball", 400);
+			game.Saw("text player1BallTouches: Ball touches: 1", game.Run("wait 2"));
 			game.Run("wait 41");
 			Assert.Equal(0.1f, (float)game.Static("StaticData", "maxPlayerForce"), 4);
 			Assert.Equal(0.12f, (float)game.Static("StaticData", "targetDistance"), 4);
@@ -158,8 +162,7 @@ public class CameraTests
 			dynamic camera = game.Find("Main Camera").camera;
 			game.Run("fingers 600 360 680 360", "fingers 560 360 720 360");
 			Assert.True(camera.orthographicSize < 0.75f);
-			game.Run("fingers 200 360 1100 360", "fingers 0 360 1280 360");
-			Assert.Equal(0.3f, (float)camera.orthographicSize, 3);
+			Assert.Contains(game.Run("fingers 200 360 1100 360", "fingers 0 360 1280 360", "look Main Camera"), l => l.EndsWith("orthographicSize 0.300"));
 			game.Run("fingers 640 360 640 360", "fingers 610 360 670 360", "fingers 560 360 720 360", "fingers 0 360 1280 360", "fingers 620 360 660 360", "fingers 630 360 650 360");
 			Assert.Equal(0.75f, (float)camera.orthographicSize, 3);
 			game.Run("fingers", "fingers 600 360 680 360", "fingers 600 400 680 400");

@@ -6,7 +6,7 @@ public class StartTests
 	[Fact]
 	public void StartShowsLoadingThenMainMenuWithVersion()
 	{
-		using (TestGame game = new TestGame())
+		using (TestGame game = new TestGame(Path.GetTempFileName()))
 		{
 			int loading = game.Lines.IndexOf("scene loading");
 			Assert.True(loading >= 0);

@@ -241,8 +241,6 @@ namespace UnityEngine
 		// Seeded, so that a run with the same commands plays the same way.
 		static System.Random random = new System.Random(1);
 
-		public static void InitState(int seed) { random = new System.Random(seed); }
-
 		public static float value { get { return (float)random.NextDouble(); } }
 
 		public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }

@@ -113,7 +113,8 @@ namespace UnityEngine
 			Bounds(out min, out max);
 			normal = Vector3.zero;
 			depth = 0;
-			if (c.y + r <= min.y || c.y - r >= max.y)
+			// A box whose top is below the sphere's centre, such as the table, carries it: no push sideways.
+			if (c.y + r <= min.y || c.y >= max.y)
 				return false;
 			Vector3 closest = new Vector3(Mathf.Clamp(c.x, min.x, max.x), c.y, Mathf.Clamp(c.z, min.z, max.z));
 			normal = c - closest;

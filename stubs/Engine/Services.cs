@@ -135,7 +135,7 @@ namespace UnityEngine
 			{
 				if (values == null)
 				{
-					values = File.Exists(FilePath)
+					values = File.Exists(FilePath) && new FileInfo(FilePath).Length > 0
 						? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
 						: new Dictionary<string, JsonElement>();
 				}

@@ -1,17 +1,14 @@
-// Stand-in for the GameAnalytics service (GA, GA_Error, GA_Tracker): it records the events that
-// the game sends and prints them; nothing leaves this machine.
-using System.Collections.Generic;
+// Stand-in for the GameAnalytics service (GA, GA_Error, GA_Tracker): it prints the events that
+// the game sends; nothing leaves this machine.
 using UnityEngine;
 
 public class GA : MonoBehaviour
 {
-	public static List<string> Events = new List<string>();
 	public static GA_API API = new GA_API();
 	public static GA_Settings SettingsGA { get; private set; } = new GA_Settings();
 
 	internal static void Record(string line)
 	{
-		Events.Add(line);
 		Engine.Print("analytics " + line);
 	}
 

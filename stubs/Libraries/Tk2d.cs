@@ -37,10 +37,7 @@ public class tk2dTextMesh : MonoBehaviour
 {
 	public string text { get; set; } = string.Empty;
 	public Color color { get; set; } = Color.white;
-	/// <summary>The text as last committed.</summary>
-	public string committed = string.Empty;
-
-	public void Commit() { committed = text; }
+	public void Commit() { }
 }
 
 public class tk2dUIBaseItemControl : MonoBehaviour { }
