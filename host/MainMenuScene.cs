@@ -232,14 +232,20 @@ public static partial class Scenes
 	/// <summary>The flag grid: one flag per team in a row, the marker five flags along.</summary>
 	static void TeamGridObject(GameObject parent)
 	{
-		TeamGridManager grid = Add<TeamGridManager>(Obj("TeamGrid", parent).At(-2f, 1f, 0));
+		TeamGridManager grid = Add<TeamGridManager>(Obj("TeamGrid", parent).At(-2f, 0.7f, 0));
 		grid.item = (GameObject)Resources.Load("TeamGridItem");
 		grid.botao = (GameObject)Resources.Load("TeamGridFlag");
 		foreach (string team in Teams)
 			grid.textures.Add(Texture("selecoes/" + team));
 		grid.enemyButton = Shown("enemyButton", parent);
 		grid.scroll = Add<tk2dUIScrollableArea>(grid.gameObject);
-		grid.waypoint = Obj("waypoint", parent).At(-2f + 0.38f * 5, 1f, 0);
+		grid.scroll.contentContainer = grid.gameObject;
+		grid.scroll.SendMessageTarget = grid.gameObject;
+		grid.scroll.SendMessageOnScrollMethodName = "OnScroll";
+		BoxCollider row = Add<BoxCollider>(grid.gameObject);
+		row.center = new Vector3(0.38f * (Teams.Length - 1) / 2, 0, 0);
+		row.size = new Vector3(0.38f * Teams.Length, 0.3f, 1f);
+		grid.waypoint = Obj("waypoint", parent).At(-2f + 0.38f * 5, 0.7f, 0);
 		grid.teamName = Text("teamName", parent);
 	}
 

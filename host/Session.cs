@@ -253,17 +253,18 @@ public class Session : IDisposable
 		return false;
 	}
 
-	/// <summary>A screen point: two numbers, or an object's name for where it shows on screen.</summary>
+	/// <summary>A screen point: two numbers, or an object's name for where it shows on screen (on the UI camera where no other shows).</summary>
 	static Vector3 Point(string[] words, int at)
 	{
 		float x;
 		if (float.TryParse(words[at], NumberStyles.Float, CultureInfo.InvariantCulture, out x))
 			return new Vector3(x, float.Parse(words[at + 1], CultureInfo.InvariantCulture), 0);
 		GameObject target = Find(words[at]);
+		Camera shows = null;
 		foreach (Camera camera in Camera.allCameras)
-			if (camera.name != "tk2dCamera" && target != null)
-				return camera.WorldToScreenPoint(target.transform.position);
-		return Input.mousePosition;
+			if (shows == null || camera.name != "tk2dCamera")
+				shows = camera;
+		return target == null || shows == null ? Input.mousePosition : shows.WorldToScreenPoint(target.transform.position);
 	}
 
 	public void Dispose()

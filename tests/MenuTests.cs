@@ -78,6 +78,8 @@ public class MenuTests
 			dynamic first = game.Find("TeamGrid").transform.GetChild(0);
 			dynamic second = game.Find("TeamGrid").transform.GetChild(1);
 			Assert.Equal(0.38f, second.position.x - first.position.x, 3);
+			game.Run("touch botao(Clone)#8", "move waypoint", "release waypoint");
+			game.Saw("text teamName: cameroon", game.Run("wait 0.2"));
 			dynamic enemy = game.Find("enemyButton");
 			Assert.False(enemy.renderer.enabled);
 			game.Static("StaticData", "roomManager").isPlayer2Ready = true;

@@ -1,6 +1,6 @@
 // Stand-in for 2D Toolkit (tk2d): sprites keep their sprite name, scale, colour and clip rect;
 // text meshes keep their text (the host shows it when it changes); text inputs keep their text
-// and focus. Nothing is drawn.
+// and focus; a scroll area moves its content with a drag. Nothing is drawn.
 using UnityEngine;
 
 public class tk2dBaseSprite : MonoBehaviour
@@ -51,7 +51,46 @@ public class tk2dUITextInput : tk2dUIBaseItemControl
 	public void SetFocus() { focus = true; }
 }
 
-public class tk2dUIScrollableArea : MonoBehaviour { }
+/// <summary>
+/// A drag that starts on the area's collider moves the content along x with the pointer, and each
+/// frame that it moves, the scroll message goes to its target.
+/// </summary>
+public class tk2dUIScrollableArea : MonoBehaviour
+{
+	public GameObject contentContainer;
+	public GameObject SendMessageTarget;
+	public string SendMessageOnScrollMethodName = string.Empty;
+	Camera dragCamera;
+	float lastX;
+
+	void Update()
+	{
+		if (Input.GetMouseButtonDown(0))
+		{
+			dragCamera = null;
+			foreach (Camera camera in Camera.allCameras)
+			{
+				float distance;
+				if (dragCamera == null && collider.Usable && collider.Raycast(camera.ScreenPointToRay(Input.mousePosition), out distance))
+				{
+					dragCamera = camera;
+					lastX = camera.ScreenPointToRay(Input.mousePosition).origin.x;
+				}
+			}
+		}
+		if (dragCamera == null)
+			return;
+		float x = dragCamera.ScreenPointToRay(Input.mousePosition).origin.x;
+		if (x != lastX)
+		{
+			contentContainer.transform.position += new Vector3(x - lastX, 0, 0);
+			lastX = x;
+			SendMessageTarget.SendMessage(SendMessageOnScrollMethodName);
+		}
+		if (Input.GetMouseButtonUp(0))
+			dragCamera = null;
+	}
+}
 
 public static class tk2dSystem
 {
