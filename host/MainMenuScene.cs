@@ -143,8 +143,7 @@ public static partial class Scenes
 		string[] rankings = { "Global", "Daily", "Weekly", "Monthly" };
 		foreach (string tab in rankings)
 		{
-			lobby.tabsRanking.Add(Shown("tab" + tab, lobbyPanel));
-			lobby.tabsRanking[lobby.tabsRanking.Count - 1].Sends(lobby.gameObject, tab + "Tab");
+			lobby.tabsRanking.Add(Shown("tab" + tab, lobbyPanel).Sends(lobby.gameObject, tab + "Tab").gameObject);
 			lobby.tabsRankingText.Add(Text("tab" + tab + "Text", lobbyPanel));
 		}
 		lobby.usersText = Text("usersText", lobbyPanel);
@@ -152,8 +151,7 @@ public static partial class Scenes
 		lobby.rankingsText = Text("rankingsText", lobbyPanel);
 		foreach (string tab in new[] { "Friends", "Add" })
 		{
-			lobby.tabsFriends.Add(Shown("tab" + tab, lobbyPanel));
-			lobby.tabsFriends[lobby.tabsFriends.Count - 1].Sends(lobby.gameObject, tab + "Tab");
+			lobby.tabsFriends.Add(Shown("tab" + tab, lobbyPanel).Sends(lobby.gameObject, tab + "Tab").gameObject);
 			lobby.tabsFriendsText.Add(Text("tab" + tab + "Text", lobbyPanel));
 		}
 		lobby.tabFriendsList = Obj("tabFriendsList", lobbyPanel);
@@ -188,8 +186,7 @@ public static partial class Scenes
 		room.botao2 = Shown("botao2", roomPanel);
 		foreach (string tab in new[] { "Team", "Stadium", "Specials" })
 		{
-			room.tabs.Add(Shown("tab" + tab, roomPanel));
-			room.tabs[room.tabs.Count - 1].Sends(room.gameObject, tab);
+			room.tabs.Add(Shown("tab" + tab, roomPanel).Sends(room.gameObject, tab).gameObject);
 			room.tabsText.Add(Text("tab" + tab + "Text", roomPanel));
 		}
 		room.teamsGroup = Obj("teamsGroup", roomPanel);

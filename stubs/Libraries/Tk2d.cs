@@ -70,11 +70,13 @@ public class tk2dUIScrollableArea : MonoBehaviour
 			dragCamera = null;
 			foreach (Camera camera in Camera.allCameras)
 			{
+				Ray ray = camera.ScreenPointToRay(Input.mousePosition);
 				float distance;
-				if (dragCamera == null && collider.Usable && collider.Raycast(camera.ScreenPointToRay(Input.mousePosition), out distance))
+				if (collider.Usable && collider.Raycast(ray, out distance))
 				{
 					dragCamera = camera;
-					lastX = camera.ScreenPointToRay(Input.mousePosition).origin.x;
+					lastX = ray.origin.x;
+					break;
 				}
 			}
 		}
