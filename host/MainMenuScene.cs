@@ -39,6 +39,7 @@ public static partial class Scenes
 		Button("loginButton", login.loginBox, login.gameObject, "Login");
 		Button("signupButton", login.loginBox, login.gameObject, "Signup");
 		login.message = Text("message", loginPanel);
+		Button("BackButton", loginPanel, login.gameObject, "Back");
 
 		SignupManager signup = Add<SignupManager>(Obj("SignupManager"));
 		signup.signupPanel = signupPanel;
@@ -49,6 +50,7 @@ public static partial class Scenes
 		signup.email = TextInput("email", signupPanel);
 		signup.message = Text("message", signupPanel);
 		Button("createAccountButton", signupPanel, signup.gameObject, "CreateAccount");
+		Button("BackButton", signupPanel, signup.gameObject, "Back");
 
 		Add<FriendsManager>(Obj("FriendsManager"));
 		LobbyObject(lobbyPanel, roomPanel, loginPanel, signupPanel);

@@ -22,6 +22,9 @@ public class AccountTests
 			game.Saw("show loginPanel", seen);
 			game.Run("press LoginManager Signup", "type user ANA", "type pass other", "type pass2 other");
 			game.Saw("text message: ^cF00FUSERNAME ALREADY EXISTS", game.Run("press SignupManager CreateAccount", "wait 1"));
+			seen = game.Run("press SignupManager Back", "wait 1");
+			game.Saw("hide signupPanel", seen);
+			game.Saw("show loginPanel", seen);
 		}
 	}
 
@@ -35,6 +38,9 @@ public class AccountTests
 			game.Saw("text message: Version outdated. Please update to 0.10.0", seen);
 			game.Saw("no button LoginManager Login", seen);
 			Assert.DoesNotContain("show lobbyPanel", seen);
+			seen = game.Run("press LoginManager Back");
+			game.Saw("show startPanel", seen);
+			game.Saw("hide loginPanel", seen);
 		}
 		using (TestGame same = new TestGame(null, "--last-version", "0.9.19"))
 		{
