@@ -200,7 +200,6 @@ public static partial class Scenes
 		room.fieldCountryText = Text("fieldCountryText", room.fieldsGroup);
 		room.fieldFlag = Sprite("fieldFlag", room.fieldsGroup);
 		room.mesa = Shown("mesa", roomPanel, false);
-		room.stadiumStoreLock = Lock("stadiumStoreLock", roomPanel, StoreLock.LockType.Stadium, false);
 		room.arrow = Obj("arrow", roomPanel);
 		room.waypointArrow1 = Obj("waypointArrow1", roomPanel).At(-0.5f, 0.3f, 0).transform;
 		room.waypointArrow2 = Obj("waypointArrow2", roomPanel).At(0.5f, 0.3f, 0).transform;
@@ -209,8 +208,10 @@ public static partial class Scenes
 		room.waypointSpecial1 = Obj("waypointSpecial1", room.boxPlayer1).At(-0.6f, -0.4f, 0).transform;
 		room.waypointSpecial2 = Obj("waypointSpecial2", room.boxPlayer1).At(-0.4f, -0.4f, 0).transform;
 		room.waypointSpecial3 = Obj("waypointSpecial3", room.boxPlayer1).At(-0.2f, -0.4f, 0).transform;
-		foreach (string button in new[] { "FieldLeft", "FieldRight", "UpdateMiniField" })
+		foreach (string button in new[] { "FieldLeft", "FieldRight" })
 			Button(button + "Button", room.fieldsGroup, room.gameObject, button);
+		GameObject confirm = Button("UpdateMiniFieldButton", room.fieldsGroup, room.gameObject, "UpdateMiniField").gameObject;
+		room.stadiumStoreLock = Lock("stadiumStoreLock", confirm, StoreLock.LockType.Stadium, false);
 		Button("AddRandomSpecialButton", room.specialsGroup, room.gameObject, "AddRandomSpecial");
 		Button("SurrenderButton", roomPanel, room.gameObject, "Surrender");
 

@@ -234,7 +234,11 @@ public class Session : IDisposable
 			if (button != null && button.targetObject != null && button.targetObject.name == target && button.messageName == message
 				&& g.activeInHierarchy && (g.collider == null || g.collider.enabled) && InView(g.transform.position))
 			{
-				button.targetObject.SendMessage(message);
+				// A shown button over this one, such as a store lock on a flag, catches the press.
+				foreach (Transform child in g.transform)
+					if (child.GetComponent<tk2dButton>() != null && child.gameObject.activeInHierarchy && child.collider != null && child.collider.enabled)
+						button = child.GetComponent<tk2dButton>();
+				button.targetObject.SendMessage(button.messageName);
 				return;
 			}
 		}

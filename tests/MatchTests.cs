@@ -12,7 +12,7 @@ public class MatchTests
 			game.Saw("text message: You must choose a team", game.Run("press RoomManager Ready"));
 			game.Run("press RoomManager Brazil");
 			game.Saw("text message: You must choose your opponent", game.Run("press RoomManager Ready"));
-			List<string> seen = game.Run("press RoomManager Japan", "wait 2");
+			List<string> seen = game.Run("press RoomManager China", "wait 2");
 			game.Saw("show fieldsGroup", seen);
 			Assert.Equal(0.5f, game.Find("arrow").transform.position.x, 2);
 			game.Saw("text message: You must choose a stadium", game.Run("press RoomManager Ready"));
@@ -23,7 +23,8 @@ public class MatchTests
 			game.Saw("text fieldNameText: Zarangollo Stadium", seen);
 			game.Saw("text fieldCountryText: Spain", seen);
 			game.Saw("text fieldNameText: Santarosa Stadium", game.Run("press RoomManager FieldRight"));
-			game.Run("press RoomManager Team", "press RoomManager Brazil", "press RoomManager Stadium", "press RoomManager UpdateMiniField");
+			game.Run("press RoomManager Team", "press RoomManager Brazil", "press RoomManager Stadium", "press RoomManager FieldRight", "press RoomManager FieldRight",
+				"press RoomManager UpdateMiniField");
 			game.Saw("text message: Choose a different team", game.Run("press RoomManager Ready"));
 			game.Saw("show startPanel", game.Run("press RoomManager Surrender"));
 		}
@@ -34,14 +35,14 @@ public class MatchTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			game.Run("press StartManager QuickMatch", "press StartManager Easy", "press RoomManager Germany", "press RoomManager Japan",
-				"press RoomManager FieldLeft", "press RoomManager UpdateMiniField");
+			game.Run("press StartManager QuickMatch", "press StartManager Easy", "press RoomManager Italy", "press RoomManager Croatia",
+				"press RoomManager UpdateMiniField");
 			List<string> seen = game.Run("press RoomManager Ready", "wait 8");
 			Assert.True(seen.IndexOf("text message: 1...") > seen.IndexOf("text message: 3..."));
 			Assert.True(seen.IndexOf("scene singleplayer") > seen.IndexOf("text message: GO!!!"));
-			Assert.Equal("campo-russia-brosno", game.Find("campoModel").renderer.material.mainTexture.name);
-			Assert.Equal("germany", game.Find("player1Button1").renderer.material.mainTexture.name);
-			Assert.Equal("japan", game.Find("goalKeeper2").renderer.material.mainTexture.name);
+			Assert.Equal("campo-brazil-calango", game.Find("campoModel").renderer.material.mainTexture.name);
+			Assert.Equal("italy", game.Find("player1Button1").renderer.material.mainTexture.name);
+			Assert.Equal("croatia", game.Find("goalKeeper2").renderer.material.mainTexture.name);
 			game.Saw("sound whistle", seen);
 			game.Saw("text turns: Turns Left: 15", seen);
 			game.Saw("text player1Turns: 5", seen);

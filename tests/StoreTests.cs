@@ -37,15 +37,16 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void SinglePlayerStoreSellsNothing()
+	public void SinglePlayerStoreSellsNothingAndALockedTeamOnlyOpensIt()
 	{
 		using (TestGame game = new TestGame())
 		{
 			game.Run("press StartManager QuickMatch", "press StartManager Easy", "wait 0.5");
-			List<string> seen = game.Run("press lockGermany Click");
+			List<string> seen = game.Run("press RoomManager Germany");
 			game.Saw("show storeBox", seen);
 			game.Saw("text notAvailableText: Not available in single player", seen);
 			game.Saw("text itemName: Germany", seen);
+			Assert.DoesNotContain(seen, line => line.StartsWith("text team1Name"));
 			Assert.False(game.Find("buyButton") != null);
 		}
 	}
@@ -62,7 +63,7 @@ public class StoreTests
 			Assert.False(game.Component("lockBrazil", "StoreLock").isLocked);
 			Assert.Equal(25, game.Component("lockAlgeria", "StoreLock").price);
 			Assert.Equal(50, game.Component("lockJapan", "StoreLock").price);
-			List<string> seen = game.Run("press lockGermany Click");
+			List<string> seen = game.Run("press RoomManager Germany");
 			game.Saw("text itemPrice: 75", seen);
 			Assert.True(game.Find("buyButton") != null);
 			seen = game.Run("press StoreManager Buy", "wait 2");
@@ -71,6 +72,7 @@ public class StoreTests
 			Assert.False(game.Component("lockGermany", "StoreLock").isLocked);
 			game.Saw("text quantity: 25", seen);
 			game.Saw("hide storeBox", seen);
+			game.Saw("text team1Name: Germany", game.Run("press RoomManager Germany"));
 			seen = game.Run("press lockSpain Click");
 			Assert.False(game.Find("buyButton") != null);
 		}

@@ -108,10 +108,10 @@ public sealed class TestGame : IDisposable
 		return Run("press StartManager PlayOnline", "wait 1", "type usernameInput " + user, "type passwordInput " + pass, "press LoginManager Login", "wait 2");
 	}
 
-	/// <summary>Single player: Easy, Brazil against Japan on the first stadium with these specials, then the whistle.</summary>
+	/// <summary>Single player: Easy, Brazil against China on the first stadium with these specials, then the whistle.</summary>
 	public List<string> StartMatch(params int[] specials)
 	{
-		Run("press StartManager QuickMatch", "press StartManager Easy", "press RoomManager Brazil", "press RoomManager Japan",
+		Run("press StartManager QuickMatch", "press StartManager Easy", "press RoomManager Brazil", "press RoomManager China",
 			"press RoomManager UpdateMiniField", "press RoomManager Specials");
 		foreach (int special in specials)
 			Run("press " + special + " Click");
