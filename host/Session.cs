@@ -236,8 +236,11 @@ public class Session : IDisposable
 			{
 				// A shown button over this one, such as a store lock on a flag, catches the press.
 				foreach (Transform child in g.transform)
-					if (child.GetComponent<tk2dButton>() != null && child.gameObject.activeInHierarchy && child.collider != null && child.collider.enabled)
-						button = child.GetComponent<tk2dButton>();
+				{
+					tk2dButton over = child.GetComponent<tk2dButton>();
+					if (over != null && child.gameObject.activeInHierarchy && child.collider != null && child.collider.enabled)
+						button = over;
+				}
 				button.targetObject.SendMessage(button.messageName);
 				return;
 			}
