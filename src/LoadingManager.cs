@@ -36,6 +36,7 @@ public class LoadingManager : MonoBehaviour {
 		if (StaticData.shoudFinishLoading)
 		{
 			StaticData.shoudFinishLoading = false;
+			isLoading = false;
 			loadingGO.SetActive(true);
 			started = false;
 			valueText.text = "100%";

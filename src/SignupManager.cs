@@ -107,6 +107,7 @@ public class SignupManager : MonoBehaviour
 		{
 			message.text = StaticData.colorRed + I2.Loc.ScriptLocalization.Get ("ERROR ON USER CREATION");
 		}
+		message.Commit ();
 	}
 
 

@@ -13,6 +13,7 @@ public class StartTests
 			Assert.True(game.Lines.IndexOf("text valueText: 40%") > loading);
 			Assert.True(game.Lines.IndexOf("scene mainmenu") > game.Lines.IndexOf("text valueText: 80%"));
 			game.Saw("text versionText: v. 0.9.19 beta");
+			Assert.False((bool)game.Static("StaticData", "loadingManager").IsLoading());
 			Assert.Equal("2x", game.Static("tk2dSystem", "CurrentPlatform"));
 		}
 	}
