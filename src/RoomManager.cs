@@ -264,7 +264,7 @@ public class RoomManager : Photon.MonoBehaviour
     /// </summary>
     private void VerifyReady()
     {
-        if (player1Name.text == player2Name.text) {
+        if (isPlayer1Ready && player1Name.text == player2Name.text) {
             Cancel();
             message.text = I2.Loc.ScriptLocalization.Get("choose different team");
         }
@@ -273,7 +273,7 @@ public class RoomManager : Photon.MonoBehaviour
             photonView.RPC("BeSureCanBeReady", PhotonTargets.Others, null);
             BeSureCanBeReady();
         } else {
-            if (team1Name.text == team2Name.text) {
+            if (team1Name.text != string.Empty && team1Name.text == team2Name.text) {
                 Cancel();
                 message.text = I2.Loc.ScriptLocalization.Get("choose different team");
             }

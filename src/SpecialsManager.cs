@@ -13,7 +13,7 @@ public class SpecialsManager : Photon.MonoBehaviour {
 	public List<GameObject> player1Buttons = new List<GameObject>();
 	public List<GameObject> player2Buttons = new List<GameObject>();
 
-	private float oldPlayerForce,oldTargetRange,oldTurnTime;
+	private float oldPlayerForce,oldTargetRange,oldTurnTime,oldAIForce;
 
 	public bool isUsingPowerUpToMoveEnemy,isUsingPowerUpToReduceTime;
 
@@ -35,23 +35,23 @@ public class SpecialsManager : Photon.MonoBehaviour {
 			// slot 1 is checked first, so a clash is always resolved by rerolling the earlier
 			// slot. A slot holding 0 is left empty and never rolled.
 			while(StaticData.special1 == -1 || StaticData.special1 == 13 || StaticData.special1 == 14 || StaticData.special1 == StaticData.special2 || StaticData.special1 == StaticData.special3){
-				// Random.Range with int arguments excludes the upper bound, so the draw is 0 to
-				// 18; a draw of 0 stays in the slot and later leaves it empty.
-				StaticData.special1 = Random.Range(0,19);//joga um novo
+				// Random.Range with int arguments excludes the upper bound, so the draw is 1 to
+				// 18; 0 would leave the slot empty.
+				StaticData.special1 = Random.Range(1,19);//joga um novo
 			}
 		}
 		if(StaticData.special2 != 0){//verifica se nao eh repetido
 			// Also compares against slot 1 as already settled, so after this loop slots 1 and 2
 			// differ whenever both are non-zero.
 			while(StaticData.special2 == -1 || StaticData.special2 == 13 || StaticData.special2 == 14 || StaticData.special1 == StaticData.special2 || StaticData.special2 == StaticData.special3){
-				StaticData.special2 = Random.Range(0,19);//joga um novo
+				StaticData.special2 = Random.Range(1,19);//joga um novo
 			}
 		}
 		if(StaticData.special3 != 0){//verifica se nao eh repetido
 			// Runs last, so slot 3 ends distinct from the two settled slots; slots 1 and 2 are not
 			// checked again here.
 			while(StaticData.special3 == -1 || StaticData.special3 == 13 || StaticData.special3 == 14 || StaticData.special1 == StaticData.special3 || StaticData.special2 == StaticData.special3){
-				StaticData.special3 = Random.Range(0,19);//joga um novo
+				StaticData.special3 = Random.Range(1,19);//joga um novo
 			}
 		}
 
@@ -210,7 +210,8 @@ public class SpecialsManager : Photon.MonoBehaviour {
 		/////////////PLAYER2
 		if(special.number == 5){//aumenta forca player
 			//FEITO
-			oldPlayerForce = StaticData.maxPlayerForce;
+			// The force that the enemy's reduction restores grows with it.
+			oldPlayerForce = oldPlayerForce * 1.25f;
 			StaticData.maxPlayerForce = StaticData.maxPlayerForce * 1.25f;
 			StartCoroutine(FinishSpecial5());
 		}
@@ -221,16 +222,17 @@ public class SpecialsManager : Photon.MonoBehaviour {
 				StartCoroutine(FinishSpecial6());
 				
 			}else{
-				// Offline reuses oldPlayerForce to keep the AI force; halving turns e.g. 40 into
-				// 20, restored by FinishSpecial6.
-				oldPlayerForce = StaticData.maxAIForce;
+				// Offline keeps the AI force in oldAIForce; halving turns e.g. 40 into 20,
+				// restored by FinishSpecial6.
+				oldAIForce = StaticData.maxAIForce;
 				StaticData.maxAIForce = StaticData.maxAIForce * 0.50f;
 				StartCoroutine(FinishSpecial6());
 			}
 		}
 		if(special.number == 7){//aumenta area do target 
 			//FEITO
-			oldTargetRange = StaticData.targetDistance;
+			// The range that the enemy's reduction restores grows with it.
+			oldTargetRange = oldTargetRange * 3;
 			StaticData.targetDistance = StaticData.targetDistance * 3;
 			StartCoroutine(FinishSpecial7());
 		}
@@ -534,9 +536,9 @@ public class SpecialsManager : Photon.MonoBehaviour {
 	}
 	IEnumerator FinishSpecial5(){
 		yield return new WaitForSeconds (StaticData.specialDuration);
-		StaticData.maxPlayerForce = oldPlayerForce;
-		// Clears the saved force; a second restore after this would set the force to 0.
-		oldPlayerForce = 0;
+		StaticData.maxPlayerForce = StaticData.maxPlayerForce / 1.25f;
+		// Undoes only this boost, also in the force that the enemy's reduction restores.
+		oldPlayerForce = oldPlayerForce / 1.25f;
 		HideSpecial(5);
 	}
 	IEnumerator FinishSpecial6(){
@@ -544,15 +546,15 @@ public class SpecialsManager : Photon.MonoBehaviour {
 		if(Application.loadedLevelName == "multiplayer"){
 			photonView.RPC("NormalEnemyForce",PhotonTargets.Others);
 		}else{
-			StaticData.maxAIForce = oldPlayerForce;
-			oldPlayerForce = 0;
+			StaticData.maxAIForce = oldAIForce;
+			oldAIForce = 0;
 		}
 		HideSpecial(6);
 	}
 	IEnumerator FinishSpecial7(){
 		yield return new WaitForSeconds (StaticData.specialDuration);
-		StaticData.targetDistance = oldTargetRange;
-		oldTargetRange = 0;
+		StaticData.targetDistance = StaticData.targetDistance / 3;
+		oldTargetRange = oldTargetRange / 3;
 		HideSpecial(7);
 	}
 	IEnumerator FinishSpecial8(){

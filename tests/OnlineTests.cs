@@ -43,6 +43,20 @@ public class OnlineTests
 		game.Run("wait 3");
 	}
 
+	/// <summary>Ana, holding one of each of these specials, takes them into an online match with bob on the field.</summary>
+	static TestGame OnTheFieldWith(params int[] specials)
+	{
+		TestGame game = new TestGame();
+		game.Account("ana", "secret");
+		game.Account("bob", "pw1");
+		foreach (int special in specials)
+			game.Server.Find("ana").specials[special.ToString()] = 1;
+		game.LogIn("ana", "secret");
+		OnlineMatch(game, specials);
+		BobOnTheField(game);
+		return game;
+	}
+
 	[Fact]
 	public void RankedMatchOpensARoomAndFindsAPlayer()
 	{
@@ -88,6 +102,23 @@ public class OnlineTests
 			seen = game.Run("press LobbyManager Cancel");
 			game.Saw("photon left ana", seen);
 			game.Saw("text message: ", seen);
+		}
+	}
+
+	[Fact]
+	public void NotReadyFromTheOtherPlayerIsNotSentBack()
+	{
+		using (TestGame game = LoggedIn())
+		{
+			game.Run("press LobbyManager RankedMatch", "wait 1", "peer bob join", "peer bob rpc LobbyManager ServerAccepted true", "wait 1");
+			List<string> seen = game.Run("peer bob rpc RoomManager Player2Ready false", "wait 1");
+			Assert.DoesNotContain("rpc Player2Ready False", seen);
+			Assert.DoesNotContain("text message: Choose a different team", seen);
+		}
+		using (TestGame game = LoggedIn())
+		{
+			game.Run("press LobbyManager RankedMatch", "wait 1", "peer ana join", "peer ana rpc LobbyManager ServerAccepted true", "wait 1", "press RoomManager Brazil");
+			Assert.DoesNotContain("rpc Player2Ready False", game.Run("peer ana rpc RoomManager Player2Ready false", "wait 1"));
 		}
 	}
 
@@ -213,15 +244,8 @@ public class OnlineTests
 	[Fact]
 	public void TargetAndZoomSpecialsActOnTheOtherPlayer()
 	{
-		using (TestGame game = new TestGame())
+		using (TestGame game = OnTheFieldWith(8, 17))
 		{
-			game.Account("ana", "secret");
-			game.Account("bob", "pw1");
-			game.Server.Find("ana").specials["8"] = 1;
-			game.Server.Find("ana").specials["17"] = 1;
-			game.LogIn("ana", "secret");
-			OnlineMatch(game, 8, 17);
-			BobOnTheField(game);
 			dynamic control = game.Static("StaticData", "controlManager");
 			control.turnsPlayer1 = 1;
 			game.Kick("botao2(Clone)", "ball(Clone)", 100);
@@ -235,6 +259,20 @@ public class OnlineTests
 			Assert.Equal(0.3f, (float)game.Find("Main Camera").camera.orthographicSize, 3);
 			game.Run("peer bob rpc ControlManager CancelZoomInForced", "wait 0.5");
 			Assert.NotEqual(0.3f, (float)game.Find("Main Camera").camera.orthographicSize, 3);
+		}
+	}
+
+	[Fact]
+	public void OwnBoostsAndTheOtherPlayersCutsOverlapAndBothEnd()
+	{
+		using (TestGame game = OnTheFieldWith(5, 7))
+		{
+			game.Run("press 5(Clone) Click", "press 7(Clone) Click", "peer bob rpc SpecialsManager ReducedEnemyForce", "peer bob rpc SpecialsManager ReducedEnemyTarget");
+			Assert.Equal(0.0625f, (float)game.Static("StaticData", "maxPlayerForce"), 4);
+			Assert.Equal(0f, (float)game.Static("StaticData", "targetDistance"), 4);
+			game.Run("wait 41", "peer bob rpc SpecialsManager NormalEnemyForce", "peer bob rpc SpecialsManager NormalEnemyTarget");
+			Assert.Equal(0.1f, (float)game.Static("StaticData", "maxPlayerForce"), 4);
+			Assert.Equal(0.12f, (float)game.Static("StaticData", "targetDistance"), 4);
 		}
 	}
 

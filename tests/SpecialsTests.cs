@@ -134,6 +134,20 @@ public class MatchSpecialsTests
 	}
 
 	[Fact]
+	public void ForceBoostAndComputerForceCutOverlapAndBothEnd()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.StartMatch(5, 6);
+			game.Run("press 5(Clone) Click");
+			EnemyTurn(game);
+			game.Run("press 6(Clone) Click", "wait 41");
+			Assert.Equal(0.1f, (float)game.Static("StaticData", "maxPlayerForce"), 4);
+			Assert.Equal(0.1f, (float)game.Static("StaticData", "maxAIForce"), 4);
+		}
+	}
+
+	[Fact]
 	public void FewerEnemyPlaysOnlyWhileTheEnemyHasThreeLeft()
 	{
 		using (TestGame game = new TestGame())
