@@ -854,6 +854,10 @@ public class ControlManager : Photon.MonoBehaviour {
 		StaticData.specialsManager.BackEnemyTime();
 		PassBigTurn();
 
+		if(isFinished){
+			return;
+		}
+
 		isLocked = false;
 		turnsPlayer1 = StaticData.playsForTurn;
 		turnsPlayer2 = 0;
@@ -890,6 +894,10 @@ public class ControlManager : Photon.MonoBehaviour {
 
 		StaticData.specialsManager.BackEnemyTime();
 		PassBigTurn();
+
+		if(isFinished){
+			return;
+		}
 
 		turnsPlayer1 = 0;
 		turnsPlayer2 = StaticData.playsForTurn;
@@ -1281,7 +1289,6 @@ public class ControlManager : Photon.MonoBehaviour {
 								}
 							}
 
-							StartCoroutine(VerifyIfUserKickedBallOnFirstTurn());
 							selectedButton = hit.collider.gameObject;
 							selectedButton.rigidbody.collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
 							selectedButton.GetComponent<ButtonPlayer>().Increase();
@@ -1332,6 +1339,7 @@ public class ControlManager : Photon.MonoBehaviour {
 						ButtonPlayer temp = selectedButton.GetComponent<ButtonPlayer>();
 						temp.SetMoving();
 						UsedTurn();
+						StartCoroutine(VerifyIfUserKickedBallOnFirstTurn());
 
 						if(Application.loadedLevelName == "multiplayer") {
 							photonView.RPC("UsedTurn", PhotonTargets.Others);

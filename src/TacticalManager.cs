@@ -54,7 +54,7 @@ public class TacticalManager : Photon.MonoBehaviour
 		{
 			if(StaticData.controlManager.turnOwner == StaticData.controlManager.player)
 			{
-				List<Transform> myList = formations[StaticData.user.getFormation()].team1Waypoints;
+				List<Transform> myList = new List<Transform>(formations[StaticData.user.getFormation()].team1Waypoints);
 				myList[0] = team1Button1;
 				myList[1] = team1Button2;
 				return myList;
@@ -69,7 +69,7 @@ public class TacticalManager : Photon.MonoBehaviour
 		{
 			if(StaticData.controlManager.turnOwner == StaticData.controlManager.player)
 			{
-				List<Transform> myList = formations[StaticData.user.getFormation()].team2Waypoints;
+				List<Transform> myList = new List<Transform>(formations[StaticData.user.getFormation()].team2Waypoints);
 				myList[0] = team2Button1;
 				myList[1] = team2Button2;
 				return myList;
@@ -88,7 +88,7 @@ public class TacticalManager : Photon.MonoBehaviour
 		{
 			if(StaticData.controlManager.turnOwner == StaticData.controlManager.enemy)
 			{
-				List<Transform> enemyList = formations[StaticData.enemy.getFormation()].team1Waypoints;
+				List<Transform> enemyList = new List<Transform>(formations[StaticData.enemy.getFormation()].team1Waypoints);
 				enemyList[0] = team1Button1;
 				enemyList[1] = team1Button2;
 				return enemyList;
@@ -103,7 +103,7 @@ public class TacticalManager : Photon.MonoBehaviour
 		{
 			if(StaticData.controlManager.turnOwner == StaticData.controlManager.enemy)
 			{
-				List<Transform> enemyList = formations[StaticData.enemy.getFormation()].team2Waypoints;
+				List<Transform> enemyList = new List<Transform>(formations[StaticData.enemy.getFormation()].team2Waypoints);
 				enemyList[0] = team2Button1;
 				enemyList[1] = team2Button2;
 				return enemyList;

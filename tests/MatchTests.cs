@@ -82,8 +82,10 @@ public class MatchTests
 		using (TestGame game = new TestGame())
 		{
 			game.StartMatch();
+			List<string> seen = game.Run("touch player1Button4", "wait 1.5", "release player1Button4");
+			Assert.DoesNotContain("text message: First kick needs to be on the ball", seen);
 			game.Kick("player1Button4", "player1Button3", 100);
-			List<string> seen = game.Run("wait 1.5");
+			seen = game.Run("wait 1.5");
 			game.Saw("text message: First kick needs to be on the ball", seen);
 			Assert.Equal(0.3f, game.Find("player1Button4").transform.position.x, 3);
 			game.Saw("text message: ", game.Run("wait 10"));
@@ -120,6 +122,12 @@ public class MatchTests
 			game.Saw("hide goalSprite", seen);
 			Assert.Equal("Player2", game.Static("StaticData", "controlManager").turnOwner.ToString());
 			Assert.Equal(0f, (float)game.Find("ball").transform.position.z, 3);
+			Assert.Equal(-0.3f, (float)game.Find("player1Button1").transform.position.x, 3);
+			ball.position = game.Find("goal1").transform.position;
+			game.Saw("text player2Goals: 1", game.Run("wait 1"));
+			game.Run("wait 6");
+			Assert.Equal("Player1", game.Static("StaticData", "controlManager").turnOwner.ToString());
+			Assert.Equal(-0.3f, (float)game.Find("player2Button1").transform.position.x, 3);
 		}
 	}
 
@@ -139,6 +147,7 @@ public class MatchTests
 			control.goalsPlayer2 = theirs;
 			game.Kick("player1Button1", "ball", 100);
 			List<string> seen = game.Run("wait 3");
+			Assert.True((bool)control.isLocked);
 			game.Saw("sound " + result, seen);
 			game.Saw("show " + (result == "win" ? "winner" : result == "lose" ? "loser" : "draw"), seen);
 			game.Saw("scene mainmenu", game.Run("wait 8"));
