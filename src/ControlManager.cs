@@ -237,8 +237,7 @@ public class ControlManager : Photon.MonoBehaviour {
 			playerTag = "ButtonPlayer1";
 		}
 
-		var newTracker = myBall.GetComponent<GA_Tracker>();
-		newTracker.TrackTarget = true;
+		myBall.GetComponent<GA_Tracker>().TrackTarget = true;
 
 		if(Application.loadedLevelName == "multiplayer"){
 
@@ -1106,8 +1105,6 @@ public class ControlManager : Photon.MonoBehaviour {
 
 				GameObject selectedButton = null;
 
-				float minDistance = 99999f;
-
 				// pega o max kick power
 				float maxKickPower = 1f;
 
@@ -1140,8 +1137,7 @@ public class ControlManager : Photon.MonoBehaviour {
 					kickForce *= 0.9f;
 				}
 
-				var selectedButtonPlayer = selectedButton.GetComponent<ButtonPlayer>();
-				selectedButtonPlayer.SetMoving();
+				selectedButton.GetComponent<ButtonPlayer>().SetMoving();
 
 				StaticData.playerWhoKicked = selectedButton;
 
@@ -1336,8 +1332,7 @@ public class ControlManager : Photon.MonoBehaviour {
 
 						StaticData.playerWhoKicked = selectedButton;
 						selectedButton.rigidbody.AddForce(kickForce);
-						ButtonPlayer temp = selectedButton.GetComponent<ButtonPlayer>();
-						temp.SetMoving();
+						selectedButton.GetComponent<ButtonPlayer>().SetMoving();
 						UsedTurn();
 						StartCoroutine(VerifyIfUserKickedBallOnFirstTurn());
 
@@ -1385,7 +1380,7 @@ public class ControlManager : Photon.MonoBehaviour {
 					GameObject dotToInstantiate = (GameObject)Instantiate(dotPrefab);
 					dotToInstantiate.transform.position = buttonCenter;
 					Vector3 trans = buttonCenter - hit.point;
-					dotToInstantiate.transform.Translate(Vector3.ClampMagnitude(trans, Mathf.Sqrt(((float)i + 1) * distanceStep)));
+					dotToInstantiate.transform.Translate(Vector3.ClampMagnitude(trans, Mathf.Sqrt((i + 1) * distanceStep)));
 					dotToInstantiate.transform.Translate(0, 0.2f, 0);
 
 					if(i > StaticData.maxDotsQuantity){

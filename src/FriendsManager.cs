@@ -119,21 +119,21 @@ public class FriendsManager : MonoBehaviour
 				JSONObject user = j.list[0];
 				friendsUsers.Add(user.list[1].str);
 				// Ids arrive as JSON numbers stored as floats, so they are rounded to int.
-				friendsIds.Add( (int) Mathf.RoundToInt(user.list[0].n) );
+				friendsIds.Add( Mathf.RoundToInt(user.list[0].n) );
 			}
 
 			foreach (JSONObject j in users_invited.list)
 			{
 				JSONObject user = j.list[0];
 				invitedUsers.Add(user.list[1].str);
-				invitedIds.Add( (int) Mathf.RoundToInt(user.list[0].n) );
+				invitedIds.Add( Mathf.RoundToInt(user.list[0].n) );
 			}
 
 			foreach (JSONObject j in users_requests.list)
 			{
 				JSONObject user = j.list[0];
 				requestsUsers.Add(user.list[1].str);
-				requestsIds.Add( (int) Mathf.RoundToInt(user.list[0].n) );
+				requestsIds.Add( Mathf.RoundToInt(user.list[0].n) );
 			}
 
 			StaticData.lobbyManager.ReadjustFriendsTabs(true);

@@ -429,8 +429,8 @@ public class LobbyManager : Photon.MonoBehaviour {
 					if(PhotonNetwork.GetRoomList() != null) {
 						bool inchallenge = false;
 						foreach(RoomInfo room in PhotonNetwork.GetRoomList()) {
-							if(room.customProperties["invite"].ToString().ToLower().Trim() == PhotonNetwork.playerName.ToString().ToLower().Trim()) {
-								if(friendsUsers[i].ToString().ToLower().Trim() == room.name.ToString().ToLower().Trim()) {
+							if(room.customProperties["invite"].ToString().ToLower().Trim() == PhotonNetwork.playerName.ToLower().Trim()) {
+								if(friendsUsers[i].ToLower().Trim() == room.name.ToLower().Trim()) {
 									b1.SetButton(friendsIds[i], friendsUsers[i], FriendButton.ButtonType.AcceptFight);
 									inchallenge = true;
 									break;

@@ -964,7 +964,7 @@ public class RoomManager : Photon.MonoBehaviour
         foreach (GameObject specialObject in GameObject.FindGameObjectsWithTag("Special")) {
             specials.Add(specialObject.GetComponent<Special>());
         }
-        int ramdomSpecial = (int)Random.Range(0,specials.Count);
+        int ramdomSpecial = Random.Range(0,specials.Count);
         AddSpecial(specials[ramdomSpecial]);
     }
 

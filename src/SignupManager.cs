@@ -61,11 +61,11 @@ public class SignupManager : MonoBehaviour
 		{
 			if(user.IsFocus || pass.IsFocus || pass2.IsFocus || email.IsFocus)
 			{
-				signupPanel.transform.position = new Vector3 (signupPanel.transform.transform.position.x, Mathf.Lerp (signupPanel.transform.transform.position.y, 0.72f, Time.deltaTime * 5f), signupPanel.transform.transform.position.z);
+				signupPanel.transform.position = new Vector3 (signupPanel.transform.position.x, Mathf.Lerp (signupPanel.transform.position.y, 0.72f, Time.deltaTime * 5f), signupPanel.transform.position.z);
 			}
 			else
 			{
-				signupPanel.transform.transform.position = new Vector3 (signupPanel.transform.transform.position.x, Mathf.Lerp (signupPanel.transform.transform.position.y, 0, Time.deltaTime * 5f), signupPanel.transform.transform.position.z);
+				signupPanel.transform.position = new Vector3 (signupPanel.transform.position.x, Mathf.Lerp (signupPanel.transform.position.y, 0, Time.deltaTime * 5f), signupPanel.transform.position.z);
 			}
 		}
 	}

@@ -169,7 +169,7 @@ public static class StaticData
 		if(coinsManager == null)
 		{
 			Debug.Log ("teste");
-			GameObject obj = (GameObject) GameObject.Instantiate(Resources.Load("CoinsManager"));
+			GameObject.Instantiate(Resources.Load("CoinsManager"));
 		}
 	}
 }

@@ -61,8 +61,7 @@ public class TacticalManager : Photon.MonoBehaviour
 			}
 			else
 			{
-				List<Transform> myList = formations[StaticData.user.getFormation()].team1Waypoints;
-				return myList;
+				return formations[StaticData.user.getFormation()].team1Waypoints;
 			}
 		}
 		else
@@ -76,8 +75,7 @@ public class TacticalManager : Photon.MonoBehaviour
 			}
 			else
 			{
-				List<Transform> myList = formations[StaticData.user.getFormation()].team2Waypoints;
-				return myList;
+				return formations[StaticData.user.getFormation()].team2Waypoints;
 			}
 		}
 	}
@@ -95,8 +93,7 @@ public class TacticalManager : Photon.MonoBehaviour
 			}
 			else
 			{
-				List<Transform> enemyList = formations[StaticData.enemy.getFormation()].team1Waypoints;
-				return enemyList;
+				return formations[StaticData.enemy.getFormation()].team1Waypoints;
 			}
 		}
 		else
@@ -110,8 +107,7 @@ public class TacticalManager : Photon.MonoBehaviour
 			}
 			else
 			{
-				List<Transform> enemyList = formations[StaticData.enemy.getFormation()].team2Waypoints;
-				return enemyList;
+				return formations[StaticData.enemy.getFormation()].team2Waypoints;
 			}
 		}
 	}
