@@ -155,17 +155,14 @@ public class SpecialsManager : Photon.MonoBehaviour {
 
 		//////////////PLAYER1
 		if(special.number == 1){//aumenta tamanho do goalkeeper
-            //FEITO
             StaticData.goalkeeperManager.IncreaseGoalkeeper(StaticData.controlManager.player);
 			StartCoroutine(FinishSpecial1());
 		}
 		if(special.number == 2){//diminui tamanho do goalkeeper
-            //FEITO
             StaticData.goalkeeperManager.ReduceGoalkeeper(StaticData.controlManager.enemy);
 			StartCoroutine(FinishSpecial2());
 		}
 		if(special.number == 3){//diminui botoes
-			//FEITO
 			if(StaticData.controlManager.player == GoalDetect.Player.Player2){//players
 				// The target is the opponent's side: player 2 shrinks player 1's buttons and vice
 				// versa. Offline the AI side 2 is always shrunk, while the undo still uses this
@@ -185,7 +182,6 @@ public class SpecialsManager : Photon.MonoBehaviour {
 			StartCoroutine(FinishSpecial3(player));
 		}
 		if(special.number == 4){//bloqueia goalkeeper inimigo
-			//FEITO
 			if(StaticData.controlManager.player == GoalDetect.Player.Player1){//players
 				player = 2;
 			}else{
@@ -209,14 +205,12 @@ public class SpecialsManager : Photon.MonoBehaviour {
 
 		/////////////PLAYER2
 		if(special.number == 5){//aumenta forca player
-			//FEITO
 			// The force that the enemy's reduction restores grows with it.
 			oldPlayerForce = oldPlayerForce * 1.25f;
 			StaticData.maxPlayerForce = StaticData.maxPlayerForce * 1.25f;
 			StartCoroutine(FinishSpecial5());
 		}
 		if(special.number == 6){//diminui forca inimiga
-			//FEITO
 			if(Application.loadedLevelName == "multiplayer"){
 				photonView.RPC("ReducedEnemyForce",PhotonTargets.Others);
 				StartCoroutine(FinishSpecial6());
@@ -230,21 +224,18 @@ public class SpecialsManager : Photon.MonoBehaviour {
 			}
 		}
 		if(special.number == 7){//aumenta area do target 
-			//FEITO
 			// The range that the enemy's reduction restores grows with it.
 			oldTargetRange = oldTargetRange * 3;
 			StaticData.targetDistance = StaticData.targetDistance * 3;
 			StartCoroutine(FinishSpecial7());
 		}
 		if(special.number == 8){//diminui area target player2
-			//FEITO
 			if(Application.loadedLevelName == "multiplayer"){
 				photonView.RPC("ReducedEnemyTarget",PhotonTargets.Others);
 				StartCoroutine(FinishSpecial8());
 			}
 		}
 		if(special.number == 9){//pesa todos os objetos
-			//FEITO
 			if(StaticData.controlManager.player == GoalDetect.Player.Player1){
 				player = 1;
 			}else{
@@ -286,7 +277,6 @@ public class SpecialsManager : Photon.MonoBehaviour {
 			HideSpecialWithDelay(special.number);//apaga tudo nos dois lados;
 		}
 		if(special.number == 12){//aumenta botoes
-			//FEITO
 			if(StaticData.controlManager.player == GoalDetect.Player.Player2){//players
 				player = 2;
 			}else{
@@ -306,19 +296,16 @@ public class SpecialsManager : Photon.MonoBehaviour {
 
 		////////AMBOS
 		if(special.number == 15){
-			//FEITO
 			//ENEMY
 			isUsingPowerUpToMoveEnemy = true;
 			HideSpecialWithDelay(special.number);//apaga tudo nos dois lados;
 		}
 		if(special.number == 16){
-			//FEITO
 			//ENEMY E PLAYER
 			StaticData.controlManager.ResetPlayers();
 			HideSpecialWithDelay(special.number);//apaga tudo nos dois lados;
 		}
 		if(special.number == 17){
-			//FEITO
 			//ENEMY;
 			if(Application.loadedLevelName == "multiplayer"){
 				StaticData.controlManager.photonView.RPC("ForceZoomIn",PhotonTargets.Others);
@@ -326,7 +313,6 @@ public class SpecialsManager : Photon.MonoBehaviour {
 			StartCoroutine (FinishSpecial17());
 		}
 		if(special.number == 18){
-			//FEITO
 			//ENEMY
 			ReduceEnemyTime();
 			if(Application.loadedLevelName == "multiplayer"){
@@ -597,8 +583,7 @@ public class SpecialsManager : Photon.MonoBehaviour {
 		}
 	}
 	IEnumerator FinishSpecial17(){
-		//TEMPO  DE 40 SEGUNDOS
-		yield return new WaitForSeconds (40);
+		yield return new WaitForSeconds (StaticData.specialDuration);
 		//PLAYERS
 		//ENEMY
 		if(Application.loadedLevelName == "multiplayer"){
