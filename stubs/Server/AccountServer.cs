@@ -65,7 +65,9 @@ public class AccountServer : IDisposable
 			HttpListenerContext context;
 			try { context = listener.GetContext(); }
 			catch (Exception) { return; }
-			string body = new System.IO.StreamReader(context.Request.InputStream).ReadToEnd();
+			string body;
+			try { body = new System.IO.StreamReader(context.Request.InputStream).ReadToEnd(); }
+			catch (Exception) { continue; }
 			Dictionary<string, string> form = new Dictionary<string, string>();
 			foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
 			{
@@ -76,9 +78,14 @@ public class AccountServer : IDisposable
 			lock (gate)
 				reply = Answer(context.Request.Url.AbsolutePath.Trim('/'), form);
 			byte[] bytes = Encoding.UTF8.GetBytes(reply);
-			context.Response.ContentType = "text/plain";
-			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			context.Response.Close();
+			// A request still open when the listener closes can no longer be answered.
+			try
+			{
+				context.Response.ContentType = "text/plain";
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
+			catch (Exception) { }
 		}
 	}
 
