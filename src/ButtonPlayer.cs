@@ -13,7 +13,7 @@ public class ButtonPlayer : MonoBehaviour {
 	private bool isOut;
 	public tk2dSprite round; // imagem
   public List<Vector3> historyPositions = new List<Vector3>();
-  private int maxHistoriyRecords = 100;
+  private int maxHistoryRecords = 100;
   private float minDistanceToBack = 0.1f;
   private float maxY;
 
@@ -81,7 +81,7 @@ public class ButtonPlayer : MonoBehaviour {
   /// </summary>
   void AddPosition() {
     this.historyPositions.Add(transform.position);
-    if (this.historyPositions.Count > this.maxHistoriyRecords) {
+    if (this.historyPositions.Count > this.maxHistoryRecords) {
       this.historyPositions.RemoveAt(0);
     }
   }

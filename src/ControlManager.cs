@@ -973,33 +973,33 @@ public class ControlManager : Photon.MonoBehaviour {
 	void SetPlayerCloser(Vector3 waypointOutPosition){
 
 		float distance = 9999;
-		WaypointOut temp = null;
+		WaypointOut closestWaypoint = null;
 
-		GameObject [] obj = GameObject.FindGameObjectsWithTag("WaypointOut");
-		foreach(GameObject waypointObj in obj){
+		GameObject [] waypoints = GameObject.FindGameObjectsWithTag("WaypointOut");
+		foreach(GameObject waypointObj in waypoints){
 			float currentDistance = Vector3.Distance(waypointObj.transform.position, waypointOutPosition);
 
 			if(currentDistance < distance){
 				if(waypointObj.GetComponent<WaypointOut>().player == player || waypointObj.GetComponent<WaypointOut>().player == GoalDetect.Player.None){
-					temp = waypointObj.GetComponent<WaypointOut>();
+					closestWaypoint = waypointObj.GetComponent<WaypointOut>();
 					distance = currentDistance;
 				}
 			}
 		}
 
-		waypointOut = temp;
+		waypointOut = closestWaypoint;
 
 		myBall.transform.position = waypointOut.transform.position;
 
 		distance = 9999;
 		GameObject closestPlayer = null;
 
-		foreach(GameObject obj1 in myPlayers){
-			if(obj1.tag == playerTag){
-				float currentDistance = Vector3.Distance(obj1.transform.position, waypointOut.transform.position);
+		foreach(GameObject playerObj in myPlayers){
+			if(playerObj.tag == playerTag){
+				float currentDistance = Vector3.Distance(playerObj.transform.position, waypointOut.transform.position);
 				if(currentDistance < distance){
 					distance = currentDistance;
-					closestPlayer = obj1;
+					closestPlayer = playerObj;
 				}
 			}
 		}

@@ -36,7 +36,7 @@ public class Loading : MonoBehaviour {
 		}
 		else
 		{
-			StaticData.shoudFinishLoading = true;
+			StaticData.shouldFinishLoading = true;
 			loading.allowSceneActivation = true;
 		}
 		yield return 0;

@@ -33,9 +33,9 @@ public class LoadingManager : MonoBehaviour {
 
 		// Arriving from the loading scene, it shows the overlay opaque at 100%, and then Update
 		// fades it out.
-		if (StaticData.shoudFinishLoading)
+		if (StaticData.shouldFinishLoading)
 		{
-			StaticData.shoudFinishLoading = false;
+			StaticData.shouldFinishLoading = false;
 			isLoading = false;
 			loadingGO.SetActive(true);
 			started = false;

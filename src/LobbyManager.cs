@@ -489,20 +489,20 @@ public class LobbyManager : Photon.MonoBehaviour {
 	#endregion
 
 	void Update() {
-		int Ping = PhotonNetwork.GetPing();
+		int ping = PhotonNetwork.GetPing();
 		
-		int countA = PhotonNetwork.countOfPlayers;
-		int countB = PhotonNetwork.countOfPlayersOnMaster-1;
-		int countC = 0;
+		int playersOnline = PhotonNetwork.countOfPlayers;
+		int playersInLobby = PhotonNetwork.countOfPlayersOnMaster-1;
+		int playersWaiting = 0;
 		
 		foreach (RoomInfo game in PhotonNetwork.GetRoomList()){
 			if(game.playerCount == 1)
-				countC++;
+				playersWaiting++;
 		}
 		
-		if(Ping < 100) {
+		if(ping < 100) {
 			userPing.text = StaticData.colorGreen;
-		}else if(Ping < 200) {
+		}else if(ping < 200) {
 			userPing.text = StaticData.colorOrange;
 		}else{
 			userPing.text = StaticData.colorRed;
@@ -516,20 +516,20 @@ public class LobbyManager : Photon.MonoBehaviour {
 		}
 
 		if(PhotonNetwork.connectionState == ConnectionState.Connected) {
-			countOfPlayers.text = countA.ToString();
-			if(countC == 0) {
+			countOfPlayers.text = playersOnline.ToString();
+			if(playersWaiting == 0) {
 				countOfAvailablePlayer.text = StaticData.colorBlack;
 			}else{
 				countOfAvailablePlayer.text = StaticData.colorGreen;
 			}
-			countOfAvailablePlayer.text += countC+StaticData.colorBlack+"/"+StaticData.colorBlack+(countB+countC);
+			countOfAvailablePlayer.text += playersWaiting+StaticData.colorBlack+"/"+StaticData.colorBlack+(playersInLobby+playersWaiting);
 			countOfAvailablePlayer.Commit();
 			countOfPlayers.Commit();
 			
-			if(countC>0 && !playedTurnSound) {
+			if(playersWaiting>0 && !playedTurnSound) {
 				playedTurnSound = true;
 				StaticData.audioManager.PlayTurn1();
-			}else if(countC == 0) {
+			}else if(playersWaiting == 0) {
 				playedTurnSound = false;
 			}
 		}

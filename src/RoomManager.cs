@@ -964,8 +964,8 @@ public class RoomManager : Photon.MonoBehaviour
         foreach (GameObject specialObject in GameObject.FindGameObjectsWithTag("Special")) {
             specials.Add(specialObject.GetComponent<Special>());
         }
-        int ramdomSpecial = Random.Range(0,specials.Count);
-        AddSpecial(specials[ramdomSpecial]);
+        int randomSpecial = Random.Range(0,specials.Count);
+        AddSpecial(specials[randomSpecial]);
     }
 
     /// <summary>

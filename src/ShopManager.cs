@@ -15,8 +15,8 @@ public class ShopManager : MonoBehaviour
 	{
 		Unibiller.onBillerReady += onInitialised;
 		Unibiller.onPurchaseComplete += onPurchaseComplete;
-		Unibiller.onPurchaseFailed += onPurchseFailed;
-		Unibiller.onPurchaseCancelled += onPurchseFailed;
+		Unibiller.onPurchaseFailed += onPurchaseFailed;
+		Unibiller.onPurchaseCancelled += onPurchaseFailed;
 		Unibiller.Initialise ();
 	}
 
@@ -25,7 +25,7 @@ public class ShopManager : MonoBehaviour
 		
 	}
 
-	void onPurchseFailed(PurchasableItem item)
+	void onPurchaseFailed(PurchasableItem item)
 	{
 		processing.SetActive (false);
 	}

@@ -49,7 +49,7 @@ public static class StaticData
 	public static bool canReceivePoints = false;
 
 	public static string level = string.Empty;
-	public static bool shoudFinishLoading = false;
+	public static bool shouldFinishLoading = false;
 	public static float loadingSpeed = 3;
 
 	public static bool isSinglePlayer = true;
